@@ -1,0 +1,48 @@
+using Prism.Ioc;
+using System;
+using System.Linq;
+using System.Reflection;
+using ViewModule.FileOperation.Implementations;
+using ViewModule.FileOperation.Interfaces;
+using ViewModule.FileOperation.Options;
+
+namespace ViewModule.Extensions;
+
+public static class FileOperationExtension
+{
+
+	public static void AddCompressor<TOption>(this IContainerRegistry registry, Func<TOption, TOption>? func = null) where TOption : BaseOptions, new()
+	{
+		// The same lookup serves decompressors; it returns the first concrete class in this
+		// assembly deriving from the base closed over TOption.
+		Type implType = FindCompressorTypeFor<TOption>(typeof(CompressorBase<>));
+		if (null == implType) throw new InvalidOperationException($"未找到 {nameof(ICompressor<TOption>)}<{typeof(TOption).Name}> 的实现类");
+        
+		// The type needs a public parameterless constructor, and this single instance is
+		// configured before it is registered.
+		var i = (ICompressor<TOption>)Activator.CreateInstance(implType) ;
+        i.ConfigureOptions(func);
+        registry.RegisterInstance(i);
+	}
+
+    private static Type FindCompressorTypeFor<TOption>(Type genericBaseTypeDefinition) where TOption : BaseOptions, new()
+    {
+        var currentAssembly = Assembly.GetExecutingAssembly();
+        Type baseType = genericBaseTypeDefinition.MakeGenericType(typeof(TOption));
+        // With several matches, the one returned depends on the order of GetTypes.
+        return currentAssembly.GetTypes()
+                          .FirstOrDefault(t => t != null && t.IsClass && !t.IsAbstract && baseType.IsAssignableFrom(t));
+    }
+
+    // AddDecompressor扩展方法
+    public static void AddDecompressor<TOption>(this IContainerRegistry registry, Func<TOption, TOption>? func = null) where TOption : BaseOptions, new()
+    {
+        Type implType = FindCompressorTypeFor<TOption>(typeof(DecompressorBase<>));
+
+        if (null == implType) throw new InvalidOperationException($"未找到 {nameof(IDecompressor<TOption>)}<{typeof(TOption).Name}> 的实现类");
+
+		var i = (IDecompressor<TOption>)Activator.CreateInstance(implType);
+		i.ConfigureOptions(func);
+		registry.RegisterInstance(i);
+	}
+}

@@ -1,0 +1,11 @@
+namespace ViewModule.Models;
+
+/// <summary>
+/// Members run from the smallest unit to the largest.
+/// </summary>
+public enum SizeUnit
+{
+    B,
+    KB,
+    MB
+}

@@ -1,0 +1,17 @@
+using System;
+using TorlaVex.Stores;
+
+namespace ZipAnomalyDetection
+{
+    class ApplicationInfo
+    {
+        public static ApplicationInfo Instance => Lazy.Value;
+        private static readonly Lazy<ApplicationInfo> Lazy = new Lazy<ApplicationInfo>(() => new ApplicationInfo());
+        /// <summary>
+        /// Command-line arguments of the launch; null until the Startup handler assigns them.
+        /// </summary>
+        public string[] Args { get; set; }
+
+        private bool? _visible = false;
+    }
+}
