@@ -1,7 +1,6 @@
 using System;
 using Torlavex.Models.App;
 using TorlaVex.Enums;
-using WinExtension;
 
 namespace TorlaVex
 {

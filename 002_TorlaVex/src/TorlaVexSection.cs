@@ -8,7 +8,6 @@ using Torlavex.AppBase.Data;
 using Torlavex.AppBase.Pay;
 using Torlavex.Models.App;
 using Torlavex.Server;
-using HttpDownloader = Common.HttpDownloader;
 
 namespace TorlaVex
 {

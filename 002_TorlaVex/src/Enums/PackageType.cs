@@ -29,7 +29,9 @@ namespace TorlaVex.Enums
         /// <summary>
         /// 新省钱支付
         /// </summary>
-        XjPay = 5
+        XjPay = 5,
+        RalvovanWithDefaultPay = 6,
+        RalvovanWithRalvovanPay = 7
          
     }
 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Common.Utils;
 using Torlavex.AppBase;
 using Torlavex.AppBase.Account;
-using Torlavex.Models;
 using Torlavex.Models.App;
 using Newtonsoft.Json;
 using TorlaVex.Experiment;
@@ -130,7 +129,7 @@ namespace TorlaVex.Extensions
                         coupon ? "04405" : "04404",
                     } : new string[]
                     {
-                        "04122 ",
+                        "04122",
                         "04121",
                         coupon ? "04123" : "04120"
                     }; break;

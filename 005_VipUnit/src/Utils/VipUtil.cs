@@ -1,5 +1,4 @@
 using Torlavex.AppBase;
-using Torlavex.AppBase.Common;
 using Torlavex.AppBase.Pay;
 using TorlaVex.Experiment;
 using System;

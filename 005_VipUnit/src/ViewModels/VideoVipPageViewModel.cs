@@ -9,7 +9,6 @@ using System.Windows.Media.Imaging;
 using CommunityToolkit.Mvvm.Input;
 using Torlavex.Models.App;
 using TorlaVex.Extensions;
-using Torlavex.UI.Mvvm;
 using VipUnit.Models;
 
 namespace VipUnit.ViewModels
@@ -18,7 +17,7 @@ namespace VipUnit.ViewModels
     /// Video promotion page that offers only two plans, the most bought and the least bought, next
     /// to a video with a still image.
     /// </summary>
-    public class VideoVipPageViewModel : VipBaseViewModel
+    public partial class VideoVipPageViewModel : VipBaseViewModel
     {
         private ImageSource _imageSource;
         public override string WindowName => "视频Vip";

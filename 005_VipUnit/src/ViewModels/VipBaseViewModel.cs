@@ -19,7 +19,7 @@ namespace VipUnit.ViewModels
     /// Base for membership windows: plan list, offer countdown, policy links, login and QR-code
     /// orders that switch to another payment method on failure.
     /// </summary>
-    public abstract class VipBaseViewModel : GoodsWindowVm
+    public abstract partial class VipBaseViewModel : GoodsWindowVm
     {
         private TimeSpan _span;
         private CancellationTokenSource _cts;
@@ -63,7 +63,7 @@ namespace VipUnit.ViewModels
         {
             // UseShellExecute hands the string to the shell, which opens it with its default
             // handler instead of starting it as a program.
-            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.UserAgent) { UseShellExecute = true});
+            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.PrivacyPolicy) { UseShellExecute = true});
         }
 
         [RelayCommand]

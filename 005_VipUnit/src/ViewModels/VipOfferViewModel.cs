@@ -185,9 +185,9 @@ public partial class VipOfferViewModel : VipBaseViewModel
     {
         // Any non-default PackageType opens the first agreement. Only the enum's default value
         // opens the second.
-        Process.Start(AppInfo.Instance.PackageType != default(TorlaVex.Enums.PackageType)
+        Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.PackageType != default(TorlaVex.Enums.PackageType)
             ? "https://www.softvendor.example/protocol/windows/protocol_cn.html" 
-            : "https://www.softvendor.example/protocol/zip/protocol_cn.html");
+            : "https://www.softvendor.example/protocol/zip/protocol_cn.html") { UseShellExecute = true });
     }
 
     [RelayCommand]
@@ -212,7 +212,7 @@ public partial class VipOfferViewModel : VipBaseViewModel
         // on. PermanentGoods gets whichever goods item comes first, or null if the collection is
         // null or empty.
         base.Close(window);
-        if (!AppManager.Current.Account.User.IsVip && AppInfo.Instance.ShowVipRetain)
+        if (!AppManager.Current.Account.User.IsVip && TorlaVex.AppInfo.Instance.ShowVipRetain)
         {
             VipUtil.OpenVip<RetainView, RetainViewModel>(Source, owner: Application.Current.MainWindow , initialize: () => new RetainViewModel()
             {
@@ -229,7 +229,7 @@ public partial class VipOfferViewModel : VipBaseViewModel
         // false, so the coupon dialog shows.
         await base.Load();
         // 卷 判断 卷是不是已经弹过了
-        bool hasShown = LocalStore.Instance.GetOrCreate(storeKey: "ShownCoupon", (() => false));
+        bool hasShown = LocalStore.Instance.GetOrCreate(key: "ShownCoupon", (() => false));
         // 没有领取过
         if (!hasShown)
         {

@@ -46,7 +46,7 @@ namespace VipUnit.ViewModels
         {
             // Launches whatever AppInfo.UserAgent holds through the shell, so it must be a URL or
             // path the system can open.
-            Process.Start(AppInfo.Instance.UserAgent);
+            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.UserAgent) { UseShellExecute = true });
         }
 
         [RelayCommand]
@@ -63,7 +63,7 @@ namespace VipUnit.ViewModels
             // owner. The offer opens only for non-members when ShowVipRetain is on, and
             // PermanentGoods is null if there are no goods.
             base.Close(window);
-            if (!AppManager.Current.Account.User.IsVip && AppInfo.Instance.ShowVipRetain)
+            if (!AppManager.Current.Account.User.IsVip && TorlaVex.AppInfo.Instance.ShowVipRetain)
             {
                 VipUtil.OpenVip<RetainView, RetainViewModel>(Source, owner: Application.Current.MainWindow, initialize: () => new RetainViewModel()
                 {
@@ -80,7 +80,7 @@ namespace VipUnit.ViewModels
             // Base loading completes first. An absent "ShownCoupon" key counts as not shown.
             await base.Load();
             // 卷 判断 卷是不是已经弹过了
-            bool hasShown = LocalStore.Instance.GetOrCreate(storeKey: "ShownCoupon", (() => false));
+            bool hasShown = LocalStore.Instance.GetOrCreate(key: "ShownCoupon", (() => false));
             // 没有领取过
             if (!hasShown)
             {

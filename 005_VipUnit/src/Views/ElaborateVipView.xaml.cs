@@ -1,5 +1,4 @@
 using System.Windows;
-using VipUnit.Resources;
 
 namespace VipUnit.Views
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using VipUnit.Resources;
 
 namespace VipUnit.Views
 {   /// <summary>
