@@ -19,7 +19,7 @@ namespace ZipAnomalyDetection
                 application.Startup += (sender, e) =>
                 {
                     // Every launch first resets the stored never-show flag to false.
-                    TorlaVex.Stores.LocalStore.Instance.Set("IsNeverShowZipNotify", () => false);
+                    TorlaVex.Stores.LocalStore.Instance.Set("IsNeverShowZipNotify", false);
                     // Without command-line arguments no window is created and nothing is shown.
                     if(e.CommandLine.ToArray().Length!=0)
                     {
@@ -46,7 +46,6 @@ namespace ZipAnomalyDetection
                         catch (Exception)
                         {
                         }
-                        app.MainWindow = new MainWindow();
                         app.Run();
                     }
                 };

@@ -116,11 +116,11 @@ namespace ZipAnomalyDetection.ViewModel
                 LocalStore.Instance.GetOrCreate("Setting", () => new AppSettingInfo { IsAssociated = true, AssociatedFileFormat = Format.ExtDefaultAppSuggest.ToList() });
             }
 
-            LocalStore.Instance.Set("IsNeverShowZipNotify", () => IsNotify);
+            LocalStore.Instance.Set("IsNeverShowZipNotify", IsNotify);
             // Silencing lasts three days from closing. For example, closing at 10:00 on Monday
             // gives 10:00 on Thursday. When the notice is not silenced, DateTime.MinValue is
             // stored.
-            LocalStore.Instance.Set("NeverShowZipNotifyTime", () => IsNotify ? DateTime.Now.AddDays(3) : DateTime.MinValue);
+            LocalStore.Instance.Set("NeverShowZipNotifyTime", IsNotify ? DateTime.Now.AddDays(3) : DateTime.MinValue);
 
 
             Application.Current.Shutdown();

@@ -57,7 +57,7 @@ internal partial class RetainViewModel : GoodsWindowVm
             // subscription goods.
             if (AppManager.Current.Account.User.SignInfo?.IsSign != true)
             {
-                var codes = AppInfo.Instance.Platform.GetUninstallSubscribeCode(true);
+                var codes = TorlaVex.AppInfo.Instance.Platform.GetUninstallSubscribeCode(true);
                 goods = await AppManager.Current.Payment.GetGoodsByIdsAsync(new[] { codes });
                 foreach (var info in goods?.Where(p => p.VipType is VipType.VipMonth or VipType.VipYear) ?? [])
                 {
@@ -66,7 +66,7 @@ internal partial class RetainViewModel : GoodsWindowVm
             }
             else
             {
-                var codes = AppInfo.Instance.Platform.GetUninstallSubscribeCode(false);
+                var codes = TorlaVex.AppInfo.Instance.Platform.GetUninstallSubscribeCode(false);
                 goods = await AppManager.Current.Payment.GetGoodsByIdsAsync(new[] { codes });
             }
 
@@ -115,7 +115,7 @@ internal partial class RetainViewModel : GoodsWindowVm
             // at runtime and goes to the catch below.
             if (((dynamic?)SelectedGoods?.Tag)?.IsSubscribe == true)
             {
-                var codes = AppInfo.Instance.Platform.GetPriceCodes(false, false);
+                var codes = TorlaVex.AppInfo.Instance.Platform.GetPriceCodes(false, false);
                 var goods = await AppManager.Current.Payment.GetGoodsByIdsAsync(codes);
                 // Stays null if no yearly goods come back. It is set before the QR order is
                 // created.
