@@ -1,11 +1,13 @@
 namespace ViewModule.Enums;
 
 /// <summary>
-/// These are the same members as OutImageFormat, which adds display descriptions.
+/// Original, Png and Jpg are the members of OutImageFormat, which adds display descriptions.
 /// </summary>
 public enum ImageFormat
 {
     Original,
     Png,
-    Jpg
+    Jpg,
+    Gif,
+    Webp
 }

@@ -29,8 +29,12 @@ public static class FileOperationExtension
     {
         var currentAssembly = Assembly.GetExecutingAssembly();
         Type baseType = genericBaseTypeDefinition.MakeGenericType(typeof(TOption));
-        // With several matches, the one returned depends on the order of GetTypes.
-        return currentAssembly.GetTypes()
+        // With several matches, the one returned depends on the order of GetTypes. Types that
+        // cannot load (their base lives in an assembly that is missing) come back as null.
+        Type[] types;
+        try { types = currentAssembly.GetTypes(); }
+        catch (ReflectionTypeLoadException e) { types = e.Types; }
+        return types
                           .FirstOrDefault(t => t != null && t.IsClass && !t.IsAbstract && baseType.IsAssignableFrom(t));
     }
 

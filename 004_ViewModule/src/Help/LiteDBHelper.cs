@@ -11,7 +11,7 @@ public static class LiteDBHelper
 {
     private const string HistoryCollectionName = "zipHistory";
 
-    private static LiteCollection<SoftwareCompressRecordModel> HistoryCollection =>
+    private static ILiteCollection<SoftwareCompressRecordModel> HistoryCollection =>
         DataBase.Value.GetCollection<SoftwareCompressRecordModel>(HistoryCollectionName);
 
     /// <summary>

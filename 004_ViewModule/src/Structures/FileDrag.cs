@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using Windows.Win32;
 using Windows.Win32.Foundation;
-using Windows.Win32.Graphics.Gdi;
-using Windows.Win32.System.Ole;
 using Windows.Win32.UI.Shell;
 using Windows.Win32.UI.WindowsAndMessaging;
 using Point = System.Drawing.Point;

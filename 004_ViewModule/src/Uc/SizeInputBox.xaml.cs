@@ -9,7 +9,7 @@ using ViewModule.Models;
 
 namespace ViewModule.Uc
 {
-    public partial class SizeInputBox : UserControl
+    public partial class SizeInputBox : UserControl, INotifyPropertyChanged
     {
         /// <summary>
         /// Two-way by default, so a bound view-model value follows typing; every change also

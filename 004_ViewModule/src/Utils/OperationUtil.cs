@@ -10,7 +10,10 @@ using System.Windows.Media.Imaging;
 using Application = System.Windows.Application;
 using HandyControl.Tools.Extension;
 using Prism.Ioc;
-using ViewModule.Card;
+using VipUnit.Card;
+using VipUnit.Enums;
+using VipUnit.Extensions;
+using CardLayout = VipUnit.Enums.CardLayout;
 using ViewModule.Enums;
 using ViewModule.ViewModels;
 using ViewModule.Views;
@@ -189,6 +192,8 @@ namespace ViewModule.Utils
                     //修改为业务进度条
                     s.IsSimple = false;
                     s.Options = options;
+                    s.TokenSource = options.CancellationTokenSource;
+                    options.Progress = s.Progress;
                     // Compression runs on a pool thread so the UI thread stays free to draw the
                     // progress dialog.
                     s.Task = Task.Run(compress.Compress);
@@ -266,7 +271,7 @@ namespace ViewModule.Utils
                     // Other values are ignored.
                     switch (type)
                     {
-                        case PasswordValidateType.Correct:
+                        case PasswordValidateType.Ok:
                             break;
 
                         case PasswordValidateType.Error:
@@ -301,7 +306,7 @@ namespace ViewModule.Utils
                     s.TokenSource = options.CancellationTokenSource;
                     s.Options = options;
                     s.IsSimple = false;
-                    s.Options = options;
+                    options.Progress = s.Progress;
                     // The trial count below is decremented whether the operation succeeded, failed
                     // or was cancelled.
                     s.Task = Task.Run(decompress.Decompress);
@@ -368,14 +373,14 @@ namespace ViewModule.Utils
 
                  switch (type)
                  {
-                     case PasswordValidateType.Correct:
+                     case PasswordValidateType.Ok:
                          break;
 
                      case PasswordValidateType.Error:
                          model.Tip("密码错误", token);
                          return;
                  }
-                 validateResult?.Invoke(type == PasswordValidateType.Correct);
+                 validateResult?.Invoke(type == PasswordValidateType.Ok);
              }, null);
         }
         #endregion

@@ -131,7 +131,7 @@ namespace ViewModule.Utils
         /// <summary>
         /// 获取压缩包文件列表
         /// </summary>
-        public static async Task<bool> TryLoadArchiveItems(ArchiveFile archiveFile, Func<int, ValueTask<string>> inputPasswordFunc = null, Action<Common.Enums.PasswordValidateType> validateResult = null, Action<string> error = null)
+        public static async Task<bool> TryLoadArchiveItems(this ArchiveFile archiveFile, Func<int, ValueTask<string>> inputPasswordFunc = null, Action<Common.Enums.PasswordValidateType> validateResult = null, Action<string> error = null)
         {
             // Any exception ends in false with no message passed to error.
             try
@@ -229,7 +229,7 @@ namespace ViewModule.Utils
         /// <summary>
         /// 获取压缩包密码
         /// </summary>
-        public static Task<bool> TryGetArchivePassword(ArchiveFile archiveFile, Func<int, ValueTask<string>> inputPasswordFunc = null)
+        public static Task<bool> TryGetArchivePassword(this ArchiveFile archiveFile, Func<int, ValueTask<string>> inputPasswordFunc = null)
         {
             // TryLoadArchiveItems must have run first. Each attempt tests a single encrypted item,
             // the one with the smallest packed size, so a check decompresses as little data as
@@ -278,7 +278,9 @@ namespace ViewModule.Utils
                                 await p.WaitForExistAsync();
 
                                 //根据标准错误流判断是否成功
-                                if (!errorLines.Any(line => line.StartsWith("ERROR: Wrong password : ")))
+                                // Zip reports "Wrong password : item", 7z "Data Error in encrypted
+                                // file. Wrong password? : item".
+                                if (!errorLines.Any(line => line.StartsWith("ERROR: Wrong password : ") || line.Contains("Wrong password?")))
                                 {
                                     archiveFile.Password = password;
                                     archiveFile.PasswordLoaded = true;
@@ -303,7 +305,7 @@ namespace ViewModule.Utils
         /// <summary>
         /// 解压压缩包
         /// </summary>
-        public static Task TryDecompress(ArchiveFile archiveFile, string outputDirPath, Action<ProgressInfo> updateProgressAction = null, Action<string> reportErrorAction = null, CancellationToken? token = null, string[] includeFilters = null, bool waitForExit = false)
+        public static Task TryDecompress(this ArchiveFile archiveFile, string outputDirPath, Action<ProgressInfo> updateProgressAction = null, Action<string> reportErrorAction = null, CancellationToken? token = null, string[] includeFilters = null, bool waitForExit = false)
         {
             // Requires both the item list and the password. -aou renames extracted files instead
             // of overwriting existing ones. -bsp1/-bse1/-bso1 send progress, errors and messages

@@ -9,7 +9,7 @@ using Common.Extensions;
 using Common.Models;
 using HandyControl.Controls;
 using HandyControl.Data;
-using Torlavex.Stores;
+using TorlaVex.Stores;
 using TorlaVex;
 using TorlaVex.Extensions;
 using Prism.Mvvm;
@@ -98,14 +98,14 @@ public partial class AppSettingViewModel : BindableBase
     {
         // Reload stored settings into the shared info before copying them here. Language is read
         // afterwards, so it overrides any copied value.
-        var info = LocalStore.Instance.GetOrCreate(nameof(AppSettingInfo), () => new AppSettingInfo());
+        var info = SettingUtil.InitSetting();
         _appSettingInfo.CopyFrom(info);
-        CopyFrom(_appSettingInfo);
+        this.CopyFrom(_appSettingInfo);
         Language = SettingUtil.GetLanguage();
         FileTypes?.Clear();
         // Adds one row per supported format, labelled without dots and in upper case, e.g.
         // ".tar.gz" shows as "TARGZ".
-        foreach (var s in Const.Format.AssociationFormat)
+        foreach (var s in Common.Const.Format.AssociationFormat)
         {
             FileTypes?.Add(new AssociateFileViewModel
             {

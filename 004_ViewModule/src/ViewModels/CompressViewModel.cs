@@ -12,10 +12,10 @@ using HandyControl.Controls;
 using HandyControl.Data;
 using Languages;
 using TorlaVex.Utils;
-using ViewModule.Card;
+using VipUnit.Card;
+using VipUnit.Extensions;
 using ViewModule.Enums;
 using ViewModule.Extensions;
-using ViewModule.Helpers;
 using ViewModule.Models;
 using ViewModule.Structures;
 using ViewModule.Utils;
@@ -104,7 +104,7 @@ public partial class CompressViewModel : OperationBaseViewModel
         CompressMode = mode;
         switch (mode)
         {
-            // Every mode except LargeVolume falls back to zip at level 5; either value is null if
+            // Every mode except SmallVolume falls back to zip at level 5; either value is null if
             // no matching entry exists.
             default:
             {
@@ -112,7 +112,7 @@ public partial class CompressViewModel : OperationBaseViewModel
                 CurrentCompressLevel = ViewModule.Structures.CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 5);
                 break;
             }
-            case ViewModule.Enums.CompressMode.LargeVolume:
+            case ViewModule.Enums.CompressMode.SmallVolume:
             {
                 CurrentFormat = Formats?.FirstOrDefault(p => p.Name.Equals("7z"));
                 CurrentCompressLevel = ViewModule.Structures.CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 9);

@@ -12,7 +12,8 @@ using HandyControl.Controls;
 using HandyControl.Data;
 using Languages;
 using Prism.Ioc;
-using ViewModule.Card;
+using VipUnit.Card;
+using VipUnit.Extensions;
 using ViewModule.Enums;
 using ViewModule.Extensions;
 using ViewModule.FileOperation.Interfaces;
@@ -95,7 +96,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
         // Only a wrong password is reported; other results are ignored.
         switch (type)
         {
-            case PasswordValidateType.Wrong:
+            case PasswordValidateType.Error:
                 Growl.Warning(new GrowlInfo
                 {
                     WaitTime = 2,
@@ -182,7 +183,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
                 return;
 
             // Extracts only this entry, keeping its relative path, so it lands at filePath.
-            await ArchiveFile.TryDecompress(Path.GetTempPath(), files: [item.Path]);
+            await ArchiveFile.TryDecompress(Path.GetTempPath(), includeFilters: [item.Path]);
 
             Process.Start("explorer.exe", filePath);
         }

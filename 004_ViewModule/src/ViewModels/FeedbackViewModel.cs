@@ -21,7 +21,7 @@ namespace ViewModule.ViewModels
         public string Desc => "对于我们的服务您是否有更多的建议或意见，欢迎向我们发送，我们会努力做的更好，谢谢！";
 
         public string Suggestion { get => _suggestion; set => SetProperty(ref _suggestion, value); }
-        public List<string> ContactMode { get; }
+        public List<string> ContactMode { get; } = ["QQ", "微信", "邮箱", "电话"];
         public string CurrentContactMode { get => _currentContactMode; set => SetProperty(ref _currentContactMode, value); }
 
 

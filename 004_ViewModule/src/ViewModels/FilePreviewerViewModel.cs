@@ -3,9 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Common.Models;
 using HandyControl.Tools.Extension;
 using PluginCommon.Extensions;
-using PluginCommon.JsonData;
-using Prism.Events;
-using RpcCommon.Extensions;
 using RpcCommon.Interfaces;
 using System;
 using System.Collections.Concurrent;
@@ -15,14 +12,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ViewModule.Card;
+using VipUnit.Extensions;
 using ViewModule.Enums;
-using ViewModule.Events;
 using ViewModule.Extensions;
 using ViewModule.Models;
 using ViewModule.Structures;
 using ViewModule.Utils;
-using ViewModule.Wrapper;
 using VipUnit.Utils;
 using VipUnit.ViewModels;
 using Windows.Win32;
@@ -156,7 +151,7 @@ namespace ViewModule.ViewModels
                 IsLoading = true;
                 // Only this entry is extracted, keeping its inner path under the temp root so it
                 // ends up at targetPath. The result is not checked.
-                var _ = await SevenZip.TryDecompress(ArchiveFile, tempRoot, null, null, null,
+                await SevenZip.TryDecompress(ArchiveFile, tempRoot, null, null, null,
                                                      new[] { item.Path }, false);
                 IsLoading = false;
                 
@@ -190,7 +185,7 @@ namespace ViewModule.ViewModels
         private void BackParentDir()
         {
             // The switch is not awaited, so the command returns before the listing changes.
-            if (ArchiveItems?.Count > 0 && ArchiveItems?.FirstOrDefault()?.IsRootDirectory == true)
+            if (ArchiveItems?.Count > 0 && ArchiveItems?.FirstOrDefault()?.IsBackItem == true)
                 SwitchDirectoryAsync(ArchiveItems?.FirstOrDefault());
         }
     }

@@ -17,7 +17,8 @@ using TorlaVex;
 using Torlavex.AppBase;
 using Prism.Ioc;
 using ViewModule.Extensions;
-using ViewModule.Card;
+using VipUnit.Enums;
+using VipUnit.Extensions;
 using ViewModule.Enums;
 using ViewModule.Models;
 

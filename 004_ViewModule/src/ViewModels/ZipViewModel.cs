@@ -23,7 +23,10 @@ using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Regions;
 using PluginCommon.Options;
-using ViewModule.Card;
+using VipUnit.Card;
+using VipUnit.Enums;
+using VipUnit.Extensions;
+using CardLayout = VipUnit.Enums.CardLayout;
 using ViewModule.Enums;
 using ViewModule.Extensions;
 using ViewModule.Models;
@@ -147,7 +150,7 @@ public partial class ZipViewModel : BindableBase
     /// </summary>
     private void SetIcons()
     {
-        var app = AppInfo.Instance;
+        var app = TorlaVex.AppInfo.Instance;
         switch (app.Platform)
         {
             case PublishPlatform.Evritra3:

@@ -159,11 +159,14 @@ public class Compressor : CompressorBase<CompressionOptions>
 
     private void AppendVolumeOption(StringBuilder command)
     {
-        // Only a whole positive number adds a split: 100 gives -v100 followed by the unit's
-        // Description.
-        if (long.TryParse(Option?.VolumeSize, out var volumeSize) && volumeSize > 0)
+        // A positive number adds a split: 100 gives -v100 followed by the unit's Description.
+        // 7-Zip takes whole numbers only, so a fraction goes one unit down: 4.38 G gives -v4485M.
+        if (double.TryParse(Option?.VolumeSize, out var volumeSize) && volumeSize > 0)
         {
-            command.Append($" -v{volumeSize}{Option?.VolumeUnit?.Description ?? string.Empty}");
+            var unit = Option?.VolumeUnit?.Description ?? string.Empty;
+            if (volumeSize % 1 != 0 && unit.Length == 1 && "KMG".Contains(unit))
+                (volumeSize, unit) = (volumeSize * 1024, "BKM"["KMG".IndexOf(unit)].ToString());
+            command.Append($" -v{(long)volumeSize}{unit}");
         }
     }
 

@@ -1,6 +1,3 @@
-using Torlavex.Analysis.Base;
-using Torlavex.Analysis.Enums;
-using Torlavex.Analysis.Exceptions;
 using Torlavex.Analysis.Models;
 using PluginCommon.Extensions;
 using System;

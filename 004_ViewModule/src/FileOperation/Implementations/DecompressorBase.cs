@@ -22,8 +22,9 @@ namespace ViewModule.FileOperation.Implementations
         {
             // Option is set only through ConfigureOptions.
             if (Option is null) throw new ArgumentException("参数Option未设置");
-            // A new source for every run, so a cancel from an earlier run does not carry over.
-            CancellationTokenSource = new CancellationTokenSource();
+            // The options' source, which each run brings new, so the progress dialog's cancel
+            // reaches extraction and a cancel from an earlier run does not carry over.
+            CancellationTokenSource = Option.CancellationTokenSource;
             return Task.CompletedTask;
         }
 

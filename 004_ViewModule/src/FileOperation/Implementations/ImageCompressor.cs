@@ -1,4 +1,3 @@
-using Ghostscript.NET.Viewer;
 using Torlavex.Analysis.Models;
 using PluginCommon;
 using SixLabors.ImageSharp;
@@ -40,9 +39,9 @@ namespace ViewModule.FileOperation.Implementations
                     string output;
                     switch (Option?.ImageFormat)
                     {
-                        case ImageFormat.Gif or ImageFormat.Webp:
-                            // GIF and WebP take their extension from the enum name in lower case,
-                            // so Webp gives ".webp". Other formats keep the input's extension. The
+                        case ImageFormat.Png or ImageFormat.Jpg or ImageFormat.Gif or ImageFormat.Webp:
+                            // A chosen format gives the extension from the enum name in lower case,
+                            // so Webp gives ".webp". Original keeps the input's extension. The
                             // millisecond timestamp keeps outputs from inputs with the same base
                             // name apart.
                             output = Path.Combine(Option?.Output, $"{Path.GetFileNameWithoutExtension(input)}_{DateTime.Now:yyyyMMddHHmmssfff}.{Option?.ImageFormat.ToString().ToLower()}");

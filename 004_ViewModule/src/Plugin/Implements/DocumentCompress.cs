@@ -15,7 +15,6 @@ using Prism.Ioc;
 using ViewModule.Models;
 using ViewModule.Structures;
 using ViewModule.Utils;
-using DataCommon = ViewModule.Models.DataCommon;
 using FileUtil = ViewModule.Utils.FileUtil;
 
 namespace ViewModule.Plugin.Implements;

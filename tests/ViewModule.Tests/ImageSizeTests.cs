@@ -1,0 +1,66 @@
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
+using ViewModule.Utils;
+using static TestSetup;
+
+public class ImageSizeTests
+{
+    private static Image<Rgb24> Noise(int width, int height)
+    {
+        var image = new Image<Rgb24>(width, height);
+        var random = new Random(1);
+        for (var y = 0; y < height; y++)
+        for (var x = 0; x < width; x++)
+            image[x, y] = new Rgb24((byte)random.Next(256), (byte)(x + y), (byte)random.Next(256));
+        return image;
+    }
+
+    [Theory]
+    [InlineData(".jpg", 40_000)]
+    [InlineData(".png", 80_000)]
+    [InlineData(".webp", 30_000)]
+    public void IdPhoto_IsCutToTheMillimetreSizeAndFitsTheTargetBytes(string ext, long target)
+    {
+        var dir = NewDir("id");
+        var input = Path.Combine(dir, "in.png");
+        using (var image = Noise(600, 700)) image.SaveAsPng(input);
+        var output = Path.Combine(dir, "out" + ext);
+
+        // 25 x 35 mm at 300 dpi.
+        Assert.True(IdPhotoUtil.CompressByPhysicalSizeMmAndTargetFileSize(input, output, 25, 35, target));
+
+        Assert.InRange(new FileInfo(output).Length, 1, target);
+        using var result = Image.Load(output);
+        Assert.Equal((295, 413), (result.Width, result.Height));
+    }
+
+    [Fact]
+    public void IdPhoto_ThatCannotFit_KeepsItsSizeAndStillWritesTheSmallestFile()
+    {
+        var dir = NewDir("id");
+        var input = Path.Combine(dir, "in.png");
+        using (var image = Noise(400, 400)) image.SaveAsPng(input);
+        var output = Path.Combine(dir, "out.jpg");
+
+        Assert.False(IdPhotoUtil.CompressByPixelSizeAndTargetFileSize(input, output, 300, 400, 500));
+
+        using var result = Image.Load(output);
+        Assert.Equal((300, 400), (result.Width, result.Height));
+    }
+
+    [Theory]
+    [InlineData(".jpg", 10_000)]
+    [InlineData(".png", 20_000)]
+    public async Task ImageSharpUtil_LowersQualityThenSizeUntilTheFileFits(string ext, uint maxBytes)
+    {
+        var output = Path.Combine(NewDir("img"), "out" + ext);
+        using var image = Noise(800, 600);
+
+        Assert.True(await ImageSharpUtil.CompressImageToSizeAsync(image, output, maxBytes));
+
+        Assert.InRange(new FileInfo(output).Length, 1, maxBytes);
+        using var result = Image.Load(output);
+        Assert.True(result.Width < 800 && result.Height < 600);
+        Assert.Equal((800, 600), (image.Width, image.Height));
+    }
+}
