@@ -85,9 +85,11 @@ public class ArchiveJobTests
         var output = NewDir("x");
         var options = new ViewModule.FileOperation.Options.DeCompressionOptions
         {
-            SourceNames = [archive], Output = output, IsExplore = false,
+            SourceNames = [archive], Output = output, IsExplore = false, DeleteSourceFile = true,
             ValidatePassword = _ => ValueTask.FromResult("pw")
         };
+        var completed = false;
+        options.OperationCompleted = _ => completed = true;
         // The progress dialog's Close cancels the options' source; here the first report does.
         options.Progress = (_, _) => options.CancellationTokenSource.Cancel();
         await DecompressAsync(options);
@@ -97,6 +99,8 @@ public class ArchiveJobTests
         await Task.Delay(500);
         Assert.InRange(extracted, 0, 39);
         Assert.Equal(extracted, Directory.GetFiles(output).Length);
+        Assert.True(File.Exists(archive));
+        Assert.False(completed);
     }
 
     [Fact]

@@ -1,4 +1,6 @@
 using Microsoft.Win32;
+using TorlaVex;
+using TorlaVex.Extensions;
 
 namespace ViewModule.Utils;
 
@@ -10,15 +12,16 @@ public static class PreviewUtil
     private const string PreviewHandlerKey = @"shellex\{8895b1c6-b41f-4c1c-a562-0d564250836f}";
 
     /// <summary>
-    /// Removes the preview handler entries of the archive types from the current user's classes,
-    /// so Explorer's preview pane no longer opens archives through this program. Entries of the
-    /// whole machine are left alone.
+    /// Removes the preview handler entries of this program's archive ProgIDs (register prefix +
+    /// extension) from the current user's classes, so Explorer's preview pane no longer opens
+    /// archives through this program. Other programs' entries are left alone.
     /// </summary>
     public static void UninstallPreviewHandler()
     {
         using var classes = Registry.CurrentUser.OpenSubKey(@"Software\Classes", true);
         if (classes is null) return;
+        var prefix = AppInfo.Instance.Platform.GetRegisterPrefix();
         foreach (var ext in Common.Const.Format.AssociationFormat)
-            classes.DeleteSubKeyTree($@"{ext}\{PreviewHandlerKey}", false);
+            classes.DeleteSubKeyTree($@"{prefix}{ext}\{PreviewHandlerKey}", false);
     }
 }

@@ -146,7 +146,7 @@ public partial class AppSettingViewModel : BindableBase
             var e = FileTypes?.Where(p => !p.IsSelected).Select(x => x.AssociateFile?.Extension);
             // Unchecked extensions are unregistered before checked ones are registered.
             FileAssociation.DesktopFileAssociationUtil.CancelAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), e != null ? [..e] : null);
-            FileAssociation.DesktopFileAssociationUtil.SetAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), System.Reflection.Assembly.GetEntryAssembly().Location,
+            FileAssociation.DesktopFileAssociationUtil.SetAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), Environment.ProcessPath,
                 System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons"),
                 _appSettingInfo.AssociatedFileFormat?.ToArray() ?? []);
             FileAssociation.DesktopFileAssociationUtil.FlushIcons();
