@@ -22,7 +22,7 @@ public static class AppContextMenuUtil
     /// <summary>
     /// The command 006 sends to open an archive in the previewer.
     /// </summary>
-    public const string FileMonitorOpen = "file_monitorOpen";
+    private const string FileMonitorOpen = "file_monitorOpen";
 
     /// <summary>
     /// Runs the job GetJob finds; with no job the main window is made visible. The operations end
