@@ -10,7 +10,7 @@ namespace RpcCommon;
 /// </summary>
 public class NamedPipeRpcService : IRpcService
 {
-    public const string PipeName = "TorlaVexZip.Rpc";
+    private const string PipeName = "TorlaVexZip.Rpc";
 
     private const int ConnectTimeoutMs = 500;
 

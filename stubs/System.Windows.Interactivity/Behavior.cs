@@ -6,13 +6,13 @@ public abstract class Behavior : Freezable
 {
     public DependencyObject AssociatedObject { get; private set; }
 
-    public void Attach(DependencyObject dependencyObject)
+    internal void Attach(DependencyObject dependencyObject)
     {
         AssociatedObject = dependencyObject;
         OnAttached();
     }
 
-    public void Detach()
+    internal void Detach()
     {
         OnDetaching();
         AssociatedObject = null;

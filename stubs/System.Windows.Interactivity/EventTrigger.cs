@@ -24,8 +24,6 @@ public class EventTrigger : Behavior
 
     public EventTrigger() => SetValue(ActionsPropertyKey, new FreezableCollection<TriggerAction>());
 
-    public EventTrigger(string eventName) : this() => EventName = eventName;
-
     public FreezableCollection<TriggerAction> Actions => (FreezableCollection<TriggerAction>)GetValue(ActionsPropertyKey.DependencyProperty);
 
     public string EventName

@@ -10,8 +10,6 @@ public readonly struct HWND(nint value)
     public readonly nint Value = value;
 
     public static explicit operator HWND(nint value) => new(value);
-
-    public static implicit operator nint(HWND value) => value.Value;
 }
 
 public readonly struct BOOL(int value)
@@ -19,8 +17,6 @@ public readonly struct BOOL(int value)
     public readonly int Value = value;
 
     public static implicit operator BOOL(bool value) => new(value ? 1 : 0);
-
-    public static implicit operator bool(BOOL value) => value.Value != 0;
 }
 
 public readonly unsafe struct PWSTR(char* value)

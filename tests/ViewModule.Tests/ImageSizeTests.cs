@@ -1,5 +1,7 @@
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
+using ViewModule.Enums;
+using ViewModule.FileOperation.Implementations;
 using ViewModule.Utils;
 using static TestSetup;
 
@@ -49,18 +51,30 @@ public class ImageSizeTests
     }
 
     [Theory]
-    [InlineData(".jpg", 10_000)]
-    [InlineData(".png", 20_000)]
-    public async Task ImageSharpUtil_LowersQualityThenSizeUntilTheFileFits(string ext, uint maxBytes)
+    [InlineData(ImageFormat.Jpg, 10u)]
+    [InlineData(ImageFormat.Png, 20u)]
+    public async Task ImageJob_SpecifiedSize_LowersQualityThenSizeUntilTheFileFits(ImageFormat format, uint maxKb)
     {
-        var output = Path.Combine(NewDir("img"), "out" + ext);
-        using var image = Noise(800, 600);
+        var dir = NewDir("img");
+        var input = Path.Combine(dir, "in.png");
+        using (var image = Noise(800, 600)) image.SaveAsPng(input);
+        var compressor = new ImageCompressor();
+        compressor.ConfigureOptions(o =>
+        {
+            o.SourceNames = [input];
+            o.Output = dir;
+            o.CompressMode = ImageCompressMode.SpecifySize;
+            o.ImageFormat = format;
+            o.Value = maxKb;
+            return o;
+        });
 
-        Assert.True(await ImageSharpUtil.CompressImageToSizeAsync(image, output, maxBytes));
+        await compressor.Compress();
 
-        Assert.InRange(new FileInfo(output).Length, 1, maxBytes);
+        var output = Assert.Single(compressor.Option.SuccessNames);
+        Assert.EndsWith("." + format.ToString().ToLower(), output);
+        Assert.InRange(new FileInfo(output).Length, 1, maxKb * 1024);
         using var result = Image.Load(output);
         Assert.True(result.Width < 800 && result.Height < 600);
-        Assert.Equal((800, 600), (image.Width, image.Height));
     }
 }

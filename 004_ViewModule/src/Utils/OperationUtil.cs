@@ -306,6 +306,7 @@ namespace ViewModule.Utils
                     s.TokenSource = options.CancellationTokenSource;
                     s.Options = options;
                     s.IsSimple = false;
+                    s.Options = options;
                     options.Progress = s.Progress;
                     // The trial count below is decremented whether the operation succeeded, failed
                     // or was cancelled.
@@ -352,7 +353,7 @@ namespace ViewModule.Utils
             Action<bool> validateResult = null, string token = "FilePreviewerView")
         {
             PasswordViewModel model = null;
-            // Correct invokes validateResult with true. Error shows a tip and skips the callback.
+            // Ok invokes validateResult with true. Error shows a tip and skips the callback.
             // Any other value gives false. If no prompt was ever shown, the callback is not
             // invoked at all.
             return await archiveFile.TryLoadArchiveItems(async count =>

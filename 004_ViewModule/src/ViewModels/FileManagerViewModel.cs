@@ -8,6 +8,7 @@ using HandyControl.Data;
 using Prism.Mvvm;
 using TorlaVexZip.FileExplorer.Model;
 using ViewModule.Enums;
+using ViewModule.Extensions;
 using ViewModule.Help;
 using ViewModule.Utils;
 
@@ -164,8 +165,7 @@ public partial class FileManagerViewModel : BindableBase
                     .Select(p => new FileModel { Name = p.Name, FullPath = p.FullName, Size = p.Length, LastWriteTime = p.LastWriteTime }))
                 .ToList();
             Items.Clear();
-            foreach (var entry in entries)
-                Items.Add(entry);
+            Items.AddRange(entries);
             CurrentPath = info.FullName;
             SelectionChanged(Array.Empty<FileModel>());
         }

@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using HandyControl.Controls;
 using HandyControl.Data;
 using Prism.Mvvm;
+using ViewModule.Extensions;
 using ViewModule.Help;
 using ViewModule.Models;
 using ViewModule.Utils;
@@ -31,16 +32,14 @@ public partial class SoftCompressViewModel : BindableBase
     private async Task LoadedAsync()
     {
         Histories.Clear();
-        foreach (var record in LiteDBHelper.GetAllHistory())
-            Histories.Add(record);
+        Histories.AddRange(LiteDBHelper.GetAllHistory());
 
         IsLoading = true;
         // The enumeration measures every program folder, so it runs off the UI thread and the
         // list is filled back on it.
         var softwares = await Task.Run(() => SoftwareEnumerator.GetInstalledSoftware().ToList());
         Softwares.Clear();
-        foreach (var software in softwares)
-            Softwares.Add(software);
+        Softwares.AddRange(softwares);
         IsLoading = false;
     }
 
@@ -71,8 +70,7 @@ public partial class SoftCompressViewModel : BindableBase
                 DateTime = DateTime.Now
             });
             Histories.Clear();
-            foreach (var record in histories)
-                Histories.Add(record);
+            Histories.AddRange(histories);
         }
     }
 

@@ -46,7 +46,7 @@ public class Dialog : ContentControl
         return dialog;
     }
 
-    public void Close()
+    internal void Close()
     {
         _close?.Invoke();
         _close = null;

@@ -14,7 +14,7 @@ public class ContainerExtension : IContainerRegistry, IContainerProvider
 
     public ContainerExtension()
     {
-        RegisterSingleton<IRegionManager>(() => new RegionNavigator(this));
+        Add(typeof(IRegionManager), null, _ => new RegionNavigator(this), ServiceLifetime.Singleton);
     }
 
     // Rebuilt after each registration, so Resolve works between registrations. Singletons keep
@@ -48,10 +48,7 @@ public class ContainerExtension : IContainerRegistry, IContainerProvider
     public IContainerRegistry RegisterSingleton<T>() where T : class => Add(typeof(T), null, Build<T>(), ServiceLifetime.Singleton);
     public IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : class, TFrom => Add(typeof(TFrom), null, Build<TTo>(), ServiceLifetime.Singleton);
     public IContainerRegistry RegisterSingleton<TFrom, TTo>(string name) where TTo : class, TFrom => Add(typeof(TFrom), name, Build<TTo>(), ServiceLifetime.Singleton);
-    public IContainerRegistry RegisterSingleton<T>(Func<T> factory) where T : class => Add(typeof(T), null, _ => factory(), ServiceLifetime.Singleton);
     public IContainerRegistry Register<T>() where T : class => Add(typeof(T), null, Build<T>(), ServiceLifetime.Transient);
-    public IContainerRegistry Register<TFrom, TTo>() where TTo : class, TFrom => Add(typeof(TFrom), null, Build<TTo>(), ServiceLifetime.Transient);
-    public IContainerRegistry Register<TFrom, TTo>(string name) where TTo : class, TFrom => Add(typeof(TFrom), name, Build<TTo>(), ServiceLifetime.Transient);
 
     public void RegisterForNavigation<TView, TViewModel>(string name)
     {

@@ -7,10 +7,7 @@ public interface IContainerRegistry
     IContainerRegistry RegisterSingleton<T>() where T : class;
     IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : class, TFrom;
     IContainerRegistry RegisterSingleton<TFrom, TTo>(string name) where TTo : class, TFrom;
-    IContainerRegistry RegisterSingleton<T>(Func<T> factory) where T : class;
     IContainerRegistry Register<T>() where T : class;
-    IContainerRegistry Register<TFrom, TTo>() where TTo : class, TFrom;
-    IContainerRegistry Register<TFrom, TTo>(string name) where TTo : class, TFrom;
 
     /// <summary>Lets RequestNavigate(region, name) show a new TView whose DataContext is TViewModel from the container.</summary>
     void RegisterForNavigation<TView, TViewModel>(string name);

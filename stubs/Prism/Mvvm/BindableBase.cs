@@ -13,10 +13,7 @@ public abstract class BindableBase : INotifyPropertyChanged
     {
         if (EqualityComparer<T>.Default.Equals(storage, value)) return false;
         storage = value;
-        RaisePropertyChanged(propertyName);
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         return true;
     }
-
-    protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) =>
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 }

@@ -20,7 +20,7 @@ namespace ViewModule.FileOperation.Implementations
             try
             {
                 // The base call must run first: it throws when no options were configured and
-                // creates the cancellation source passed to extraction below.
+                // sets the cancellation source passed to extraction below.
                 await base.Decompress();
                 if (Option?.SourceNames is not null)
                 {
