@@ -23,7 +23,7 @@ public class BootstrapperTests
         Assert.IsType<ImageCompressor>(Container.Resolve<ICompressor<ImageCompressionOptions>>());
         Assert.IsType<Decompressor>(Container.Resolve<IDecompressor<DeCompressionOptions>>());
         Assert.IsType<MemoryCache>(Container.Resolve<IMemoryCache>());
-        Assert.Equal(new Uri("http://127.0.0.1:8080/"), Container.Resolve<IHttpClientFactory>().CreateClient().BaseAddress);
+        Assert.Equal(new Uri(FileServer), Container.Resolve<IHttpClientFactory>().CreateClient().BaseAddress);
         Assert.IsType<NamedPipeRpcService>(Container.Resolve<IRpcService>());
         Assert.NotNull(Container.Resolve<IRegionManager>());
 
