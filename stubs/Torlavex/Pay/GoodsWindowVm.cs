@@ -36,10 +36,15 @@ public abstract class GoodsWindowVm : ObservableObject
 
     public IEnumerable<PayTypeInfo> PayTypeCollection { get; }
 
+    /// <summary>Choosing other goods (e.g. in the window's list) asks for their QR code, once the goods are loaded.</summary>
     public GoodsInfo SelectedGoods
     {
         get => _selectedGoods;
-        set => SetProperty(ref _selectedGoods, value);
+        set
+        {
+            if (SetProperty(ref _selectedGoods, value) && !IsGoodsLoading)
+                _ = LoadQrcodeAsync();
+        }
     }
 
     /// <summary>Choosing another pay type asks for a new QR code, once the goods are loaded.</summary>
@@ -80,13 +85,8 @@ public abstract class GoodsWindowVm : ObservableObject
         set => SetProperty(ref _qrcodeImage, value);
     }
 
-    /// <summary>Selects the goods and, once the goods are loaded, asks for its QR code.</summary>
-    public void SelectGoods(GoodsInfo goods)
-    {
-        SelectedGoods = goods;
-        if (!IsGoodsLoading)
-            _ = LoadQrcodeAsync();
-    }
+    /// <summary>Selects the goods; see SelectedGoods.</summary>
+    public void SelectGoods(GoodsInfo goods) => SelectedGoods = goods;
 
     /// <summary>Run when the goods window is loaded: the goods, then the QR code of the selected goods.</summary>
     public virtual async Task LoadedAsync()
