@@ -37,13 +37,30 @@ public class Dialog : ContentControl
     {
         var host = Hosts.Find(token)
                    ?? (Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive) ?? Application.Current.MainWindow)?.Content as UIElement;
-        var layer = (host == null ? null : AdornerLayer.GetAdornerLayer(host))
-                    ?? throw new InvalidOperationException($"No element to show the dialog over for token '{token}'.");
+        var layer = host == null ? null : AdornerLayer.GetAdornerLayer(host);
         var dialog = new Dialog { Content = new T() };
-        var adorner = new DialogAdorner(host, dialog);
-        layer.Add(adorner);
-        dialog._close = () => layer.Remove(adorner);
+        if (layer != null)
+            dialog.Open(host, layer);
+        // A host whose window is not shown yet has no adorner layer: the dialog opens once the host is loaded.
+        else if (host is FrameworkElement { IsLoaded: false } element)
+        {
+            void OnLoaded(object sender, RoutedEventArgs e)
+            {
+                element.Loaded -= OnLoaded;
+                dialog.Open(host, AdornerLayer.GetAdornerLayer(host));
+            }
+            element.Loaded += OnLoaded;
+            dialog._close = () => element.Loaded -= OnLoaded;
+        }
+        else throw new InvalidOperationException($"No element to show the dialog over for token '{token}'.");
         return dialog;
+    }
+
+    private void Open(UIElement host, AdornerLayer layer)
+    {
+        var adorner = new DialogAdorner(host, this);
+        layer.Add(adorner);
+        _close = () => layer.Remove(adorner);
     }
 
     internal void Close()
