@@ -11,6 +11,10 @@ public class ArchiveJobTests
         var sources = RandomFiles(3, 150_000);
         var archive = await CompressAsync(sources, "7z", "pw 1", "100", "K");
         Assert.True(File.Exists(Path.ChangeExtension(archive, ".002")));
+        // A second split into the same folder gets a new name: its parts are written, the first kept.
+        var again = await CompressAsync(sources, "7z", null, "100", "K", Path.GetDirectoryName(archive));
+        Assert.NotEqual(archive, again);
+        Assert.True(File.Exists(Path.ChangeExtension(again, ".002")));
 
         var listed = new ArchiveFile { FilePath = archive };
         Assert.True(await OperationUtil.TryLoadArchiveItemsAsync(listed));
@@ -101,6 +105,28 @@ public class ArchiveJobTests
         Assert.Equal(extracted, Directory.GetFiles(output).Length);
         Assert.True(File.Exists(archive));
         Assert.False(completed);
+    }
+
+    [Fact]
+    public async Task CancelPartWay_StopsCompressionWithoutReportingDone()
+    {
+        var source = RandomFiles(1, 50_000_000)[0];
+        var percents = new List<int>();
+        var done = new List<bool>();
+        var options = new ViewModule.FileOperation.Options.CompressionOptions
+        {
+            SourceNames = [source], Output = NewDir("out"), CompressFormat = new ViewModule.Models.CompressFormat { Name = "7z" },
+            CompressLevel = new ViewModule.Models.CompressLevel { Level = 1 }, OperationCompleted = done.Add
+        };
+        options.Progress = (p, _) => { percents.Add(p); if (p > 0) options.CancellationTokenSource.Cancel(); };
+        await Compressor(options).Compress();
+
+        var written = File.Exists(options.Output) ? new FileInfo(options.Output).Length : 0;
+        await Task.Delay(500);
+        Assert.Equal(written, File.Exists(options.Output) ? new FileInfo(options.Output).Length : 0);
+        Assert.InRange(written, 0, 40_000_000);
+        Assert.Contains(percents, p => p > 0);
+        Assert.Empty(done);
     }
 
     [Fact]

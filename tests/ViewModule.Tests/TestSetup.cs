@@ -58,11 +58,11 @@ public static class TestSetup
     }
 
     /// <summary>Compresses through the program's Compressor; returns the archive (the first part when split).</summary>
-    public static async Task<string> CompressAsync(string[] sources, string format, string password = null, string volume = null, string unit = null)
+    public static async Task<string> CompressAsync(string[] sources, string format, string password = null, string volume = null, string unit = null, string output = null)
     {
         var compressor = Compressor(new CompressionOptions
         {
-            SourceNames = sources, Output = NewDir("out"), CompressFormat = new CompressFormat { Name = format },
+            SourceNames = sources, Output = output ?? NewDir("out"), CompressFormat = new CompressFormat { Name = format },
             Password = password, VolumeSize = volume, VolumeUnit = new VolumeUnit { Description = unit },
             CompressLevel = new CompressLevel { Level = 1 }
         });

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using ViewModule.Const;
@@ -84,11 +85,12 @@ namespace ViewModule.Utils
             return false;
         }
         /// <summary>
-        /// Collects the non-blank lines of one redirected stream. The "Everything is Ok" or
-        /// SpecialWord.SubItemErrors line is added and then ends reading, as do end of stream and
-        /// cancellation. "ERROR: " and "WRONG: " lines go to reportErrorAction. Other stdout lines
-        /// become progress, and other stderr lines are only collected. The reader is disposed
-        /// afterwards, so each stream can be read once per process.
+        /// Collects the non-blank segments of one redirected stream; a segment ends at a line end or
+        /// at a backspace, with which 7-Zip rewrites its percent in place. The "Everything is Ok" or
+        /// SpecialWord.SubItemErrors segment is added and then ends reading, as do end of stream and
+        /// cancellation. "ERROR: " and "WRONG: " segments go to reportErrorAction. Other stdout
+        /// segments become progress, and other stderr segments are only collected. The reader is
+        /// disposed afterwards, so each stream can be read once per process.
         /// </summary>
         private static async Task<List<string>> GetOutputOrErrorLines(Process p, bool isOutput, Action<ProgressInfo> updateProgressAction, Action<string> reportErrorAction, CancellationToken? token)
         {
@@ -96,7 +98,7 @@ namespace ViewModule.Utils
             StreamReader reader = isOutput ? p.StandardOutput : p.StandardError;
             while (true)
             {
-                string line = await reader.ReadLineAsync();
+                string line = await ReadSegmentAsync(reader);
                 if (line == null)
                 {
                     break;
@@ -117,8 +119,8 @@ namespace ViewModule.Utils
                     if (isOutput)
                     updateProgressAction?.Invoke(new ProgressInfo(line));
 
-                // Cancellation is checked only after a line arrives, so a silent process is not
-                // killed until it prints again.
+                // Cancellation is checked after each segment, so a process is killed at its next
+                // percent or line; a silent one is not killed until it prints again.
                 if (CheckStopAndKillProcess(p, token))
                 {
                     break;
@@ -126,6 +128,22 @@ namespace ViewModule.Utils
             }
             reader.Dispose();
             return lines;
+        }
+
+        /// <summary>
+        /// Reads up to a '\n', '\r' or '\b', which is left out; null at the end of the stream.
+        /// </summary>
+        private static async Task<string> ReadSegmentAsync(StreamReader reader)
+        {
+            var segment = new StringBuilder();
+            var buffer = new char[1];
+            while (await reader.ReadAsync(buffer, 0, 1) == 1)
+            {
+                if (buffer[0] is '\n' or '\r' or '\b')
+                    return segment.ToString();
+                segment.Append(buffer[0]);
+            }
+            return segment.Length > 0 ? segment.ToString() : null;
         }
 
         /// <summary>

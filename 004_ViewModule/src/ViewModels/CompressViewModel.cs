@@ -85,9 +85,9 @@ public partial class CompressViewModel : OperationBaseViewModel
     private void FormatChanged(ViewModule.Models.CompressFormat format)
     {
         CurrentFormat = format;
-        // These three formats are offered only for a single file (see Loaded) and get no password
-        // option.
-        AddSecretEnable = !(CurrentFormat.Name is "gz" or "bz2" or "xz");
+        // These three formats are offered only for a single file (see Loaded); they and tar, for
+        // which 7-Zip ignores -p, get no password option.
+        AddSecretEnable = !(CurrentFormat.Name is "gz" or "bz2" or "xz" or "tar");
     }
 
     private bool _addSecretEnable = true;

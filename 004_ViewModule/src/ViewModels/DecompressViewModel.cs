@@ -167,9 +167,9 @@ public partial class DecompressViewModel : OperationBaseViewModel
                 return;
             }
 
-            // Loads the archive again if its password has not been loaded yet.
+            // Loads the archive's password if it has not been loaded yet.
             if (ArchiveFile?.PasswordLoaded == false)
-                await OperationUtil.TryLoadArchiveItemsAsync(ArchiveFile, null, "FilePreviewerView");
+                await OperationUtil.TryGetArchivePassword(ArchiveFile);
 
             // The trailing separator keeps a sibling such as "C:\Temp2" from passing a prefix test
             // against "C:\Temp".

@@ -47,6 +47,9 @@ public class Compressor : CompressorBase<CompressionOptions>
             ReportError, Option.CancellationTokenSource.Token);
         
         await result;
+        // A cancelled compression ends here: it is neither reported done nor revealed.
+        if (Option.CancellationTokenSource.IsCancellationRequested)
+            return;
         Option?.OperationCompleted?.Invoke(true);
 
         if (AppSettingInfo.IsExplore && !string.IsNullOrEmpty(Option?.Output))
@@ -224,7 +227,10 @@ public class Compressor : CompressorBase<CompressionOptions>
         // A source that is neither a file nor a folder leaves the name empty, so the path is built
         // from Output alone.
         var folder = Path.Combine(Option?.Output, fileName.Trim());
+        // With a split size 7-Zip writes name.ext.001, ..., so the name is taken when that first
+        // part exists.
+        var part = double.TryParse(Option?.VolumeSize, out var volumeSize) && volumeSize > 0 ? ".001" : "";
         return folder.GenerateUniqueFileName(
-            "." + Option?.CompressFormat?.Name);
+            "." + Option?.CompressFormat?.Name + part)[..^part.Length];
     }
 }
