@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Torlavex.Models.App;
 using VipUnit.Models;
 
 namespace VipUnit.Selectors;
@@ -19,9 +20,9 @@ public class VipTemplateSelector : DataTemplateSelector
     /// <inheritdoc />
     public override DataTemplate SelectTemplate(object item, DependencyObject container)
     {
-        // A non-GoodItem item, a null GoodsInfo, or a Recommended that is null or false all fall
-        // back to NormalTemplate.
-        if (item is GoodItem gi && gi.GoodsInfo?.Recommended is true)
+        // A recommended GoodsInfo (the plan lists) or GoodItem (the video page) gets LifetimeTemplate;
+        // anything else, a null GoodsInfo or a Recommended that is false falls back to NormalTemplate.
+        if (item is GoodsInfo { Recommended: true } or GoodItem { GoodsInfo.Recommended: true })
         {
             return LifetimeTemplate;
         }
