@@ -94,10 +94,17 @@ public class ArchiveJobTests
         };
         var completed = false;
         options.OperationCompleted = _ => completed = true;
+        var items = new List<bool>();
+        options.ItemCompleted = (ok, _, _) => items.Add(ok);
+        var events = new List<string>();
+        options.SendBurialPoint = e => events.Add(e.EventName);
         // The progress dialog's Close cancels the options' source; here the first report does.
         options.Progress = (_, _) => options.CancellationTokenSource.Cancel();
         await DecompressAsync(options);
         await Task.Delay(500);
+        // The cancel is sent, and the item is reported neither done nor failed.
+        Assert.Contains("file_ucp_cancel", events);
+        Assert.Empty(items);
 
         var extracted = Directory.GetFiles(output).Length;
         await Task.Delay(500);
@@ -105,6 +112,26 @@ public class ArchiveJobTests
         Assert.Equal(extracted, Directory.GetFiles(output).Length);
         Assert.True(File.Exists(archive));
         Assert.False(completed);
+    }
+
+    [Fact]
+    public async Task ADamagedArchive_IsReportedFailedOnly()
+    {
+        var archive = await CompressAsync(RandomFiles(1, 200_000), "zip");
+        var data = File.ReadAllBytes(archive);
+        data[100_000] ^= 0xff;
+        File.WriteAllBytes(archive, data);
+        var items = new List<bool>();
+        var done = new List<bool>();
+        var options = new ViewModule.FileOperation.Options.DeCompressionOptions
+        {
+            SourceNames = [archive], Output = NewDir("x"), IsExplore = false, ItemCompleted = (ok, _, _) => items.Add(ok),
+            OperationCompleted = done.Add, Error = _ => { }
+        };
+        await DecompressAsync(options);
+
+        Assert.Equal([false], items);
+        Assert.Empty(done);
     }
 
     [Fact]

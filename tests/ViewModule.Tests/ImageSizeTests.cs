@@ -77,4 +77,53 @@ public class ImageSizeTests
         using var result = Image.Load(output);
         Assert.True(result.Width < 800 && result.Height < 600);
     }
+
+    [Theory]
+    // Lossless is WebP only; smart compression keeps the png's own format.
+    [InlineData(ImageCompressMode.Lossless, ".webp")]
+    [InlineData(ImageCompressMode.SmartCompression, ".png")]
+    public async Task ImageJob_TheOutputsExtension_NamesItsFormat(ImageCompressMode mode, string ext)
+    {
+        var dir = NewDir("img");
+        var input = Path.Combine(dir, "in.png");
+        using (var image = Noise(80, 60)) image.SaveAsPng(input);
+        var compressor = new ImageCompressor();
+        compressor.ConfigureOptions(o =>
+        {
+            o.SourceNames = [input];
+            o.Output = dir;
+            o.CompressMode = mode;
+            return o;
+        });
+
+        await compressor.Compress();
+
+        var output = Assert.Single(compressor.Option.SuccessNames);
+        Assert.EndsWith(ext, output);
+        Assert.Contains(ext.TrimStart('.'), Image.DetectFormat(output).FileExtensions);
+    }
+
+    [Fact]
+    public async Task ImageJob_OnAFileThatIsNoPicture_IsReportedFailed()
+    {
+        var input = Path.Combine(NewDir("img"), "in.png");
+        File.WriteAllText(input, "no picture");
+        var done = new List<bool>();
+        var errors = new List<Exception>();
+        var compressor = new ImageCompressor();
+        compressor.ConfigureOptions(o =>
+        {
+            o.SourceNames = [input];
+            o.Output = Path.GetDirectoryName(input);
+            o.CompressMode = ImageCompressMode.SmartCompression;
+            o.OperationCompleted = done.Add;
+            o.Exception = errors.Add;
+            return o;
+        });
+
+        await compressor.Compress();
+
+        Assert.Equal([false], done);
+        Assert.Single(errors);
+    }
 }

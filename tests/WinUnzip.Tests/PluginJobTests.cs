@@ -147,6 +147,20 @@ public class PluginJobTests : IClassFixture<HomeLoaded>
         Assert.Empty(Directory.EnumerateFileSystemEntries(plugin.WorkSpace));
     }
 
+    [Fact]
+    public async Task AValidZip_IsExtractedThoughTheExtractFolderHoldsOtherFiles()
+    {
+        // Another plugin extracted into the same workspace before.
+        var plugin = new PdfCompress { WorkSpace = NewDir("ws"), PluginInfos = ApplicationInfo.Instance.PluginConfig?.Pdf };
+        File.Copy(Path.Combine(CdnContent, "windows-zip", "Plugins", plugin.PluginName + ".zip"),
+            Path.Combine(plugin.WorkSpace, plugin.PluginName + ".zip"));
+        Directory.CreateDirectory(Path.Combine(plugin.WorkSpace, "Extract"));
+        File.WriteAllText(Path.Combine(plugin.WorkSpace, "Extract", "WordImplement.dll"), "");
+
+        Assert.True(await plugin.Validate());
+        Assert.True(File.Exists(plugin.LoadedLibrary));
+    }
+
     /// <summary>
     /// Runs the job through ExecuteAsync into a new folder, starting from an empty workspace, and
     /// returns the one file written. The downloaded plugin is kept and passes the next check.

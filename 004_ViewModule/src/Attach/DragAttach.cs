@@ -13,21 +13,13 @@ namespace ViewModule.Attach;
 
 /// <summary>
 /// Routes files dropped on a window to the descendants marked IsDragElement that lie under the drop
-/// point. All windows with IsDragEnable share one FileDrag.
+/// point. Each window with IsDragEnable gets its own FileDrag and scale.
 /// </summary>
 public static class DragAttach
 {
-    private static FileDrag? _fileDrag;
-
     public static readonly DependencyProperty IsDragEnableProperty =
         DependencyProperty.RegisterAttached("IsDragEnable", typeof(bool), typeof(DragAttach),
             new PropertyMetadata(false, DragChangedCallback));
-
-    /// <summary>
-    /// The device-to-WPF unit factor is taken from the window's vertical scale and used for both
-    /// axes.
-    /// </summary>
-    private static double _scale = 0;
 
 
     public static readonly DependencyProperty IsDragElementProperty =
@@ -112,10 +104,13 @@ public static class DragAttach
         if (e.NewValue is not bool isDragEnable || d is not Window window) return;
 
 
+        var fileDrag = new FileDrag();
+        // The device-to-WPF unit factor is taken from the window's vertical scale and used for both
+        // axes.
+        double scale = 0;
+
         if (isDragEnable)
         {
-            _fileDrag ??= new FileDrag();
-
             window.Loaded += OnLoaded;
 
             window.Unloaded += OnUnloaded;
@@ -126,28 +121,28 @@ public static class DragAttach
             // The window handle exists only once the window has loaded, so hooking waits for
             // Loaded.
             var windowHandle = new WindowInteropHelper(window).Handle;
-            _fileDrag.HWndSource = HwndSource.FromHwnd(windowHandle);
-            _scale = _fileDrag.HWndSource.CompositionTarget.TransformToDevice.M22;
-            _fileDrag.AddHook();
+            fileDrag.HWndSource = HwndSource.FromHwnd(windowHandle);
+            scale = fileDrag.HWndSource.CompositionTarget.TransformToDevice.M22;
+            fileDrag.AddHook();
             // Removing before adding keeps a second Loaded from subscribing twice.
-            _fileDrag.DragAction -= DragActionOn;
-            _fileDrag.DragAction += DragActionOn;
+            fileDrag.DragAction -= DragActionOn;
+            fileDrag.DragAction += DragActionOn;
         }
 
         void OnUnloaded(object sender, RoutedEventArgs arg)
         {
-            _fileDrag.RemoveHook();
+            fileDrag.RemoveHook();
             window.Loaded -= OnLoaded;
-            _fileDrag.DragAction -= DragActionOn;
+            fileDrag.DragAction -= DragActionOn;
         }
 
         void DragActionOn(string[] files, System.Drawing.Point point)
         {
             // Dividing by the scale turns device pixels into WPF units, so 300 px at scale 1.5
             // becomes 200.
-            var p = new System.Windows.Point(point.X / _scale, point.Y / _scale);
+            var p = new System.Windows.Point(point.X / scale, point.Y / scale);
             // The tree is searched on every drop, so later-added elements are found. Only a local
-            // value marks an element, and a local false still counts.
+            // value marks an element, and only a local true counts.
             var rs = FindElementsWithAttachedProperty(window, IsDragElementProperty);
 
             // Every hit element runs its command, so overlapping targets all receive the drop.
@@ -222,7 +217,7 @@ public static class DragAttach
 
     private static bool IsAttachedPropertySet(DependencyObject? element, DependencyProperty property)
     {
-        // True whenever a local value exists, even false.
-        return element.ReadLocalValue(property) != DependencyProperty.UnsetValue;
+        // True only for a local value of true; a local false leaves the element out.
+        return element.ReadLocalValue(property) is true;
     }
 }

@@ -10,10 +10,10 @@ namespace ViewModule.SelectFilePlugin
         static extern void OpenSelectFileDialog(out IntPtr strArray, out int length);
 
         /// <summary>
-        /// The x64 or x86 folder is chosen by operating-system bitness.
+        /// The x64 or x86 folder is chosen by the process's bitness, which the DLL must match.
         /// </summary>
         private static string DllPath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-            "SelectFilePlugin\\" + (Environment.Is64BitOperatingSystem ? "x64" : "x86") + "\\SelectFileDialog.dll");
+            "SelectFilePlugin\\" + (Environment.Is64BitProcess ? "x64" : "x86") + "\\SelectFileDialog.dll");
 
         /// <summary>
         /// 通过单独线程调用才调用成功，不知道为什么

@@ -58,7 +58,9 @@ namespace ViewModule.Structures
         {
             // Removing first keeps repeated AddHook calls from registering Hook twice.
             RemoveHook();
-            HWndSource?.AddHook(Hook);
+            // Without a source there is no window to hook yet.
+            if (HWndSource == null) return;
+            HWndSource.AddHook(Hook);
             // Dropping the OLE drop target lets the shell fall back to sending WM_DROPFILES, which
             // DragAcceptFiles then turns on.
             Win32Api.RevokeDragDrop((HWND)HWndSource.Handle);

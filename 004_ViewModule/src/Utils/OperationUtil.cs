@@ -50,8 +50,9 @@ namespace ViewModule.Utils
             // SendEvent as null.
             option.SendBurialPoint = p => AppManager.Current.Analysis.SendEvent(p as Torlavex.Analysis.Models.CustomEventData);
             // Dialog.Show and the view model touch WPF objects, so this work is queued on the UI
-            // thread through the dispatcher.
-            await Application.Current.Dispatcher.BeginInvoke(new Func<Task>(async () =>
+            // thread through the dispatcher; the returned task is awaited too, so this ends when
+            // the dialog's operation does.
+            await await Application.Current.Dispatcher.InvokeAsync(new Func<Task>(async () =>
             {
                 var e = Dialog.Show<ProgressView>(token);
                 await e.Initialize<ProgressViewModel>(s =>

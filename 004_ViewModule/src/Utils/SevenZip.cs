@@ -353,10 +353,12 @@ namespace ViewModule.Utils
                     if (archiveFile.Password != null)
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
-                    // Stderr is drained in the background. The task completes when stdout reading
-                    // stops, not necessarily when the process exits.
-                    _ = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
+                    // Stderr is drained alongside stdout. The task completes when both readers have
+                    // stopped, that is when stdout reading stops and stderr has closed.
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
                     var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    // The stderr reader ends before the process and its streams are disposed.
+                    await errorTask;
                 }
             });
         }
@@ -388,8 +390,10 @@ namespace ViewModule.Utils
                     if (archiveFile.Password != null)
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
-                    _ = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
                     var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    // The stderr reader ends before the process and its streams are disposed.
+                    await errorTask;
                 }
             });
         }
@@ -418,8 +422,10 @@ namespace ViewModule.Utils
                     if (archiveFile.Password != null)
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
-                    _ = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
                     var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    // The stderr reader ends before the process and its streams are disposed.
+                    await errorTask;
                 }
             });
         }
@@ -446,8 +452,10 @@ namespace ViewModule.Utils
                     if (archiveFile.Password != null)
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
-                    _ = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
                     var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    // The stderr reader ends before the process and its streams are disposed.
+                    await errorTask;
                 }
             });
         }
@@ -470,8 +478,10 @@ namespace ViewModule.Utils
                     if (archiveFile.Password != null)
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
-                    _ = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
                     var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    // The stderr reader ends before the process and its streams are disposed.
+                    await errorTask;
                 }
             });
         }
@@ -489,8 +499,10 @@ namespace ViewModule.Utils
                 {
                     p.StartInfo = CreateStartInfo(command);
                     p.Start();
-                    _ = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, cancellationToken);
+                    var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, cancellationToken);
                     var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, cancellationToken);
+                    // The stderr reader ends before the process and its streams are disposed.
+                    await errorTask;
                 }
             }, cancellationToken);
         }

@@ -226,14 +226,14 @@ namespace ViewModule.Utils
 
         /// <summary>
         /// Sums logical file lengths in parallel. Interlocked is needed because several threads add
-        /// at once, and unreadable files are skipped.
+        /// at once, and unreadable files and folders are skipped.
         /// </summary>
         public static long GetFolderSizeParallel(string folderPath)
         {
             if (!Directory.Exists(folderPath)) return 0;
 
             long size = 0;
-            Parallel.ForEach(Directory.EnumerateFiles(folderPath, "*", SearchOption.AllDirectories), file =>
+            Parallel.ForEach(Directory.EnumerateFiles(folderPath, "*", new EnumerationOptions { RecurseSubdirectories = true }), file =>
             {
                 try
                 {
@@ -246,14 +246,15 @@ namespace ViewModule.Utils
         }
 
         /// <summary>
-        /// Adds the cluster-rounded on-disk size of each file and skips files that fail.
+        /// Adds the cluster-rounded on-disk size of each file and skips files that fail and folders
+        /// that can't be read.
         /// </summary>
         public static long GetFolderActualDiskUsage(string folderPath)
         {
             if (!Directory.Exists(folderPath)) return 0;
 
             long totalUsage = 0;
-            var files = Directory.EnumerateFiles(folderPath, "*", SearchOption.AllDirectories);
+            var files = Directory.EnumerateFiles(folderPath, "*", new EnumerationOptions { RecurseSubdirectories = true });
 
             foreach (var file in files)
             {

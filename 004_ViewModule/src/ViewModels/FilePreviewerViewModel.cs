@@ -98,8 +98,8 @@ namespace ViewModule.ViewModels
             };
             var isSuccess = await OperationUtil.TryLoadArchiveItemsAsync(ArchiveFile, null,"FilePreviewerView");
 
-            if (!isSuccess) return;
-            ArchiveFile.AllFileItems?.ForEach(p => { ArchiveItems?.Add(p); });
+            // A failed reload leaves the list empty but still ends the loading state.
+            if (isSuccess) ArchiveFile.AllFileItems?.ForEach(p => { ArchiveItems?.Add(p); });
             IsLoading = false;
         }
 

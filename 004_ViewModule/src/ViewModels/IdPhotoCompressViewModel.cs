@@ -100,7 +100,7 @@ public partial class IdPhotoCompressViewModel : BindableBase, IDialogResultable<
         new()
         {
             Name = "身份证", PixelWidth = 358, PixelHeight = 441,
-            MmWidth = 32, MmHeight = 26.0
+            MmWidth = 26, MmHeight = 32.0
         },
         new()
         {
@@ -248,12 +248,12 @@ public partial class IdPhotoCompressViewModel : BindableBase, IDialogResultable<
         ImagePath = filePath;
         OriginalBitmap = LoadBitmap(filePath);
         if (OriginalBitmap == null) return;
-        // Width and Height are in 1/96-inch units, so these equal the file's pixel counts only for
-        // a 96-DPI image.
-        OriginalPixelWidth = Math.Round(OriginalBitmap.Width);
-        OriginalPixelHeight = Math.Round(OriginalBitmap.Height);
-        OriginalMmWidth = Math.Round(UnitUtil.PixelsToMillimeters(OriginalBitmap.Width));
-        OriginalMmHeight = Math.Round(UnitUtil.PixelsToMillimeters(OriginalBitmap.Height));
+        // PixelWidth and PixelHeight are the file's pixel counts whatever its DPI (Width and Height
+        // are in 1/96-inch units); millimetres are taken from them at 300 dpi.
+        OriginalPixelWidth = OriginalBitmap.PixelWidth;
+        OriginalPixelHeight = OriginalBitmap.PixelHeight;
+        OriginalMmWidth = Math.Round(UnitUtil.PixelsToMillimeters(OriginalBitmap.PixelWidth));
+        OriginalMmHeight = Math.Round(UnitUtil.PixelsToMillimeters(OriginalBitmap.PixelHeight));
         OriginalPhotoSize = new FileInfo(filePath).Length;
         await AdjustPhoto();
     }
@@ -480,11 +480,13 @@ public partial class IdPhotoCompressViewModel : BindableBase, IDialogResultable<
 
             if (File.Exists(output))
             {
-                AdjustedBitmap = LoadBitmap(output);
-                AdjustedPixelWidth = Math.Round(AdjustedBitmap.Width);
-                AdjustedPixelHeight = Math.Round(AdjustedBitmap.Height);
-                AdjustedMmWidth = Math.Round(UnitUtil.PixelsToMillimeters(AdjustedBitmap.Width));
-                AdjustedMmHeight = Math.Round(UnitUtil.PixelsToMillimeters(AdjustedBitmap.Height));
+                // The file's pixel counts, as for the original photo.
+                var adjusted = LoadBitmap(output);
+                AdjustedBitmap = adjusted;
+                AdjustedPixelWidth = adjusted.PixelWidth;
+                AdjustedPixelHeight = adjusted.PixelHeight;
+                AdjustedMmWidth = Math.Round(UnitUtil.PixelsToMillimeters(adjusted.PixelWidth));
+                AdjustedMmHeight = Math.Round(UnitUtil.PixelsToMillimeters(adjusted.PixelHeight));
                 AdjustPhotoSize = new FileInfo(output).Length;
             }
 

@@ -85,8 +85,8 @@ namespace ViewModule.ViewModels
         private bool ValidateParam()
         {
             // && binds tighter than ||, so each size check applies only in its own mode; other
-            // modes always pass.
-            if (CompressMode == ImageCompressMode.SpecifySize && SpecifySize == 0 || CompressMode == ImageCompressMode.SpecifyPixels && ImageHeight * ImageWidth == 0)
+            // modes always pass. An empty field counts as 0.
+            if (CompressMode == ImageCompressMode.SpecifySize && (SpecifySize ?? 0) == 0 || CompressMode == ImageCompressMode.SpecifyPixels && (ImageHeight * ImageWidth ?? 0) == 0)
             {
                 Growl.Warning(new GrowlInfo
                 {

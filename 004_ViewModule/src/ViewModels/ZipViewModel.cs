@@ -641,7 +641,7 @@ public partial class ZipViewModel : BindableBase
         Analyse.SendButtonEvent("首页", "Word压缩");
         var dialog = new Microsoft.Win32.OpenFileDialog
         {
-            Filter = "Ppt file|*" + string.Join(";*", Format.SupportDocFormat),
+            Filter = "Word file|*" + string.Join(";*", Format.SupportDocFormat),
             Multiselect = true
         };
         if (dialog.ShowDialog() != true) return;

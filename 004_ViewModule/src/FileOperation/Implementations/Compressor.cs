@@ -54,9 +54,9 @@ public class Compressor : CompressorBase<CompressionOptions>
 
         if (AppSettingInfo.IsExplore && !string.IsNullOrEmpty(Option?.Output))
         {
-            // With a split size, 7-Zip writes numbered parts, so the first part is revealed: a.7z
-            // becomes a.7z.001.
-            if (double.TryParse(Option.VolumeSize, out var v) && v != 0)
+            // With a split size (a positive one, as the command line takes), 7-Zip writes numbered
+            // parts, so the first part is revealed: a.7z becomes a.7z.001.
+            if (double.TryParse(Option.VolumeSize, out var v) && v > 0)
             {
                 Option.Output += ".001";
             }

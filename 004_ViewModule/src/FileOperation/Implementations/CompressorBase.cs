@@ -55,8 +55,11 @@ public abstract class CompressorBase<TOptions> : IDisposable,ICompressor<TOption
         catch (OperationCanceledException ex) when (ex.CancellationToken.IsCancellationRequested)
         {
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            // A failed run is reported, not taken for a finished one.
+            Option?.Exception?.Invoke(ex);
+            Option?.OperationCompleted?.Invoke(false);
         }
     }
 

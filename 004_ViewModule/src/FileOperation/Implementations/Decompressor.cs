@@ -53,7 +53,9 @@ namespace ViewModule.FileOperation.Implementations
                         if (result) return;
 
                         // Option cannot be null here, because the base call has already thrown in
-                        // that case.
+                        // that case. Each archive keeps its own folder, since the archives run at
+                        // the same time.
+                        string output;
                         switch (Option.OperationMode)
                         {
                             case OperationMode.DesktopDeCompress:
@@ -63,20 +65,20 @@ namespace ViewModule.FileOperation.Implementations
                                 // Extracts into a new folder named after the archive, e.g.
                                 // "C:\a\data.zip" goes to "C:\a\data". Only the file name is
                                 // trimmed.
-                                Option.Output = Path.Combine(Path.GetDirectoryName(p), Path.GetFileNameWithoutExtension(p.Trim())).CreateDirectory();
+                                output = Path.Combine(Path.GetDirectoryName(p), Path.GetFileNameWithoutExtension(p.Trim())).CreateDirectory();
                                 break;
                             case OperationMode.DeCompressHere:
-                                Option.Output = Path.GetDirectoryName(p);
+                                output = Path.GetDirectoryName(p);
                                 break;
                             default:
                                 // Other modes keep the caller's target folder, trimmed.
-                                Option.Output = Option.Output?.Trim();
+                                output = Option.Output?.Trim();
                                 break;
                         }
 
                         // When this is false, OpenAsZip has already reported the item. The finish
                         // events, source deletion and completion are then skipped.
-                        if (!await OpenAsZip(file, p, Option?.Output?.Trim()))
+                        if (!await OpenAsZip(file, p, output?.Trim()))
                         {
                             Option?.Error?.Invoke("文件解压异常");
                             return;
@@ -100,7 +102,7 @@ namespace ViewModule.FileOperation.Implementations
 
                         // Each item path is joined to the output folder, e.g. "C:\a\data" with
                         // "docs\x.txt" gives "C:\a\data\docs\x.txt".
-                        var path = file.ArchiveItems?.Select(k => Path.Combine(Option?.Output, k.Path)).ToArray();
+                        var path = file.ArchiveItems?.Select(k => Path.Combine(output, k.Path)).ToArray();
                         if (path is not null && path.Length > 0 && (Option?.IsExplore ?? false))
                             FileUtil.FocusFiles(path);
 
@@ -145,7 +147,14 @@ namespace ViewModule.FileOperation.Implementations
                         status = false;
                     }
                 }, CancellationTokenSource?.Token, null, true);
-                Option?.ItemCompleted?.Invoke(true, path, output);
+                // A cancelled extraction is reported neither done nor failed; Decompress sends the
+                // cancel. An item already reported failed is not reported done as well.
+                CancellationTokenSource?.Token.ThrowIfCancellationRequested();
+                if (status) Option?.ItemCompleted?.Invoke(true, path, output);
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
             }
             catch (Exception ex)
             {

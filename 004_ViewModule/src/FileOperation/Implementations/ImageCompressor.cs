@@ -60,7 +60,8 @@ namespace ViewModule.FileOperation.Implementations
                     switch (Option?.CompressMode)
                     {
                         case ImageCompressMode.Lossless:
-                            // 无损压缩（仅WEBP支持）
+                            // 无损压缩（仅WEBP支持）, so the file is named .webp whatever the format.
+                            output = Path.ChangeExtension(output, ".webp");
                             await image.SaveAsWebpAsync(output, new WebpEncoder
                             {
                                 Method = WebpEncodingMethod.BestQuality, // 最佳压缩质量
@@ -115,7 +116,15 @@ namespace ViewModule.FileOperation.Implementations
                                 > 500 => 80,
                                 _ => 85
                             };
-                            await image.SaveAsJpegAsync(output, new JpegEncoder { Quality = quality },token);
+                            // JPEG and WebP take the quality; other formats are written as their
+                            // extension names them, so a png keeps its transparency.
+                            var ext = Path.GetExtension(output).ToLowerInvariant();
+                            if (ext is ".jpg" or ".jpeg")
+                                await image.SaveAsJpegAsync(output, new JpegEncoder { Quality = quality },token);
+                            else if (ext == ".webp")
+                                await image.SaveAsWebpAsync(output, new WebpEncoder { Quality = quality }, token);
+                            else
+                                await image.SaveAsync(output, token);
                             break;
                     }
                     // An exception in any file ends the loop. The later files and the completion

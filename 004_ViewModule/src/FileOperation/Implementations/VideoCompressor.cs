@@ -126,8 +126,8 @@ namespace ViewModule.FileOperation.Implementations
                 foreach (char c in timePart.TakeWhile(c => c != ' '))  // 提取 00:03:05.30
                     sb.Append(c);
 
-                // 解析当前处理时间并换算为秒数
-                if (TimeSpan.TryParse(sb.ToString(), out TimeSpan currentTime))
+                // 解析当前处理时间并换算为秒数; without a known duration no percent is reported.
+                if (TimeSpan.TryParse(sb.ToString(), out TimeSpan currentTime) && videoInfo?.Duration != null)
                 {
                     double currentSeconds = currentTime.TotalSeconds;
                     // Percent is elapsed time over total duration. For example, 185.3 s of 370.6 s
@@ -142,6 +142,9 @@ namespace ViewModule.FileOperation.Implementations
             process.BeginErrorReadLine(); // 开始异步读取错误输出
 
             await process.WaitForExistAsync();
+            // A failed ffmpeg run fails the item instead of reporting it compressed.
+            if (process.ExitCode != 0)
+                throw new Exception($"视频压缩失败，ExitCode={process.ExitCode}");
 
         }
     }

@@ -92,7 +92,9 @@ public abstract partial class DocumentCompress : IPlugin
             if (!Directory.Exists(extractPath))
                 Directory.CreateDirectory(extractPath);
 
-            if (!Directory.EnumerateFileSystemEntries(extractPath).Any())
+            // Extracted unless this plugin's own library is there already: the folder may hold
+            // another plugin's files.
+            if (!File.Exists(LoadedLibrary))
             {
                 var file = new ArchiveFile { FilePath = zipPath };
                 var result = await SevenZip.TryLoadArchiveItems(file);
@@ -102,7 +104,7 @@ public abstract partial class DocumentCompress : IPlugin
                 if (result) await SevenZip.TryDecompress(file, extractPath);
             }
 
-            return true;
+            return File.Exists(LoadedLibrary);
         }
 
         return false;
