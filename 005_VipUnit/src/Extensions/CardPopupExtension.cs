@@ -28,6 +28,10 @@ namespace VipUnit.Extensions
 
         public static async ValueTask<T> GetResultAsync<T>(this CardPopup cardPopup)
         {
+            // Content and the popup's events belong to the UI thread, so calls from other threads
+            // are re-run there.
+            if (!Application.Current.Dispatcher.CheckAccess())
+                return await Application.Current.Dispatcher.Invoke(() => cardPopup.GetResultAsync<T>());
             // Returns default at once, without waiting, when the DataContext does not implement
             // IDialogResultable<T>.
             if (cardPopup.Content is not FrameworkElement layout || layout.DataContext is not IDialogResultable<T> vm)

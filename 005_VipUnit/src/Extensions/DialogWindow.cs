@@ -81,7 +81,8 @@ public static class DialogWindow
                     dialog.Height = view.Height + 20;
                 }
                 dialog.Owner = owner;
-                dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                // The margins place an adaptive dialog; any other is centred on the owner.
+                dialog.WindowStartupLocation = adaptiveToOwner ? WindowStartupLocation.Manual : WindowStartupLocation.CenterOwner;
             }
             else
             {

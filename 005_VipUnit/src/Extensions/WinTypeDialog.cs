@@ -168,9 +168,9 @@ namespace VipUnit.Extensions
                     SetSizeToContent(dialog, view);
                 }
                 dialog.Owner = owner;
-                // CenterOwner positions the window when it is shown, replacing the Left and Top
-                // set above. With equal margins on opposite sides the spot is the same.
-                dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                // The margins place an adaptive dialog at the Left and Top set above; any other is
+                // centred on the owner when shown.
+                dialog.WindowStartupLocation = info.AdaptiveToOwner ? WindowStartupLocation.Manual : WindowStartupLocation.CenterOwner;
             }
             else
             {
@@ -224,6 +224,10 @@ namespace VipUnit.Extensions
 
         public static async ValueTask<T> GetResultAsync<T>(this WinTypeDialog win)
         {
+            // Content and the window's events belong to the UI thread, so calls from other
+            // threads are re-run there.
+            if (!Application.Current.Dispatcher.CheckAccess())
+                return await Application.Current.Dispatcher.Invoke(() => win.GetResultAsync<T>());
             // Returns default immediately when the view model does not implement
             // IDialogResultable<T>.
             if (win.Content is not Border { Child: FrameworkElement { DataContext: IDialogResultable<T> vm } })

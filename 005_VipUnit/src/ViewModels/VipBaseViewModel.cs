@@ -149,13 +149,13 @@ namespace VipUnit.ViewModels
                 // list is empty.
                 SelectedGoods = GoodsCollection?.FirstOrDefault() ;
             }
-            catch
+            catch (Exception e)
             {
+                AppManager.Current.Analysis.SendExceptionEvent(e);
             }
             finally
             {
-                // Errors are swallowed by the empty catch above, so the list may stay empty or
-                // only partly filled.
+                // A failed load is reported above; the list may stay empty or only partly filled.
                 IsGoodsLoading = false;
             }
         }
