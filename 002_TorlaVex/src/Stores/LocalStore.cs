@@ -200,14 +200,25 @@ namespace TorlaVex.Stores
 
             try
             {
-                var dataString = File.ReadAllText(path).FromBase64();
+                string dataString;
+                // Read under the read lock, as Get does, so a Set in progress is not seen half
+                // written.
+                _lock.EnterReadLock();
+                try
+                {
+                    dataString = File.ReadAllText(path).FromBase64();
+                }
+                finally
+                {
+                    _lock.ExitReadLock();
+                }
                 // Reads as object to check expiry whatever the stored type.
                 var data = JsonConvert.DeserializeObject<DataWrapper<object>>(dataString, _serializerSettings);
 
                 if (data?.ExpiryTime.HasValue == true && data.ExpiryTime.Value < DateTime.UtcNow)
                 {
-                    // Exists holds no lock here, so Delete can take the write lock without
-                    // recursion.
+                    // The read lock is released by now, so Delete can take the write lock
+                    // without recursion.
                     Delete(key);
                     return false;
                 }
