@@ -58,6 +58,8 @@ namespace ZipAnomalyDetection
             }
             catch (Exception e)
             {
+                // The process still ends, but the failure is logged.
+                AnalysisManager.Instance.SendExceptionEvent(e);
             }
         }
     }

@@ -86,7 +86,8 @@ namespace ZipAnomalyDetection.ViewModel
             }
             catch (Exception e)
             {
-                
+                // The window stays open, and says why the tool did not start.
+                MessageBox.Show("文件打开失败：" + e.Message);
             }
         }
 
