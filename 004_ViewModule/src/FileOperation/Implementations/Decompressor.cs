@@ -83,8 +83,8 @@ namespace ViewModule.FileOperation.Implementations
                             Option?.Error?.Invoke("文件解压异常");
                             return;
                         }
-                        // A cancelled extraction ends here, so it is neither reported done nor
-                        // followed by deleting the source.
+                        // Cancellation is checked again before the finish, so a cancelled
+                        // extraction is neither reported done nor followed by deleting the source.
                         CancellationTokenSource?.Token.ThrowIfCancellationRequested();
                         //sendBurialPoint
                         Option?.SendBurialPoint?.Invoke(new CustomEventData()
