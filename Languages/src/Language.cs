@@ -22,8 +22,8 @@ namespace Languages
         public void SetLanguage()
         {
             /*
-            * pack://application:,,,/Languages;component/Langs/zh-CN.xaml
-            * pack://application:,,,/Languages;component/Langs/en-US.xaml
+            * pack://application:,,,/Languages;component/Langs/zh.xaml
+            * pack://application:,,,/Languages;component/Langs/en.xaml
             * */
             string pat = @"pack://application:,,,/Languages;component/Langs/[^""]+\.xaml";
             //系统对象的正则方式
