@@ -195,7 +195,7 @@ namespace TorlaVex
             }
         }
 
-        public string UserAgent
+        public string UserAgreement
         {
             get
             {
@@ -213,7 +213,7 @@ namespace TorlaVex
         /// <summary>
         /// There are no Zx or Xsj arms, so those brands get the default pages.
         /// </summary>
-        public string VipUserAgent
+        public string VipUserAgreement
         {
             get
             {

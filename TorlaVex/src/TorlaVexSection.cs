@@ -27,7 +27,7 @@ namespace TorlaVex
         public async Task InitTorlaVexAsync()
         {
             // 全局功能默认实现
-            AppIocEx.RegisterPaymentManager<Torlavex.AppBase.Pay.PaymentManager>(
+            AppIocEx.RegisterPaymentManager<PaymentManager>(
             AppIocEx.RegisterDataManager<DataManager>(
             AppIocEx.RegisterAccountManager<AccountManager>(AppManager.Current.Ioc)));
 

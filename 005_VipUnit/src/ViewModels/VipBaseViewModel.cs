@@ -69,7 +69,7 @@ namespace VipUnit.ViewModels
         [RelayCommand]
         private void ShowVipAgreement()
         {
-            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.VipUserAgent) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.VipUserAgreement) { UseShellExecute = true });
         }
 
         [RelayCommand]

@@ -44,9 +44,9 @@ namespace VipUnit.ViewModels
         [RelayCommand]
         private void OpenUserAgreement(string source)
         {
-            // Launches whatever AppInfo.UserAgent holds through the shell, so it must be a URL or
+            // Launches whatever AppInfo.UserAgreement holds through the shell, so it must be a URL or
             // path the system can open.
-            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.UserAgent) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(TorlaVex.AppInfo.Instance.UserAgreement) { UseShellExecute = true });
         }
 
         [RelayCommand]

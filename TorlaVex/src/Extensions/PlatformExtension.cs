@@ -21,7 +21,7 @@ namespace TorlaVex.Extensions
         {
             // The resource name comes from the enum member name. For example, PublishPlatform.Ipx
             // loads "TorlaVex.Settings.Ipx.json", so renaming a member breaks its settings lookup.
-            string jsonPath = $"TorlaVex.Settings.{platform.ToString()}.json";
+            string jsonPath = $"TorlaVex.Settings.{platform}.json";
             var jsonContent = await EmbeddedUtil.GetFileJson("TorlaVex", jsonPath);
             // An empty or whitespace-only file returns default(T), which is null for reference
             // types, so callers must handle a missing result.
@@ -31,7 +31,7 @@ namespace TorlaVex.Extensions
             }
             else
             {
-                return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(jsonContent);
+                return JsonConvert.DeserializeObject<T>(jsonContent);
             }
         }
 
