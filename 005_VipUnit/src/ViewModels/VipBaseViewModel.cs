@@ -24,13 +24,13 @@ namespace VipUnit.ViewModels
         private TimeSpan _span;
         private CancellationTokenSource _cts;
 
-        public GoodsInfo ScribeGoods
+        public GoodsInfo SubscribeGoods
         {
-            get => _scribeGoods;
+            get => _subscribeGoods;
             set
             {
-                if (Equals(value, _scribeGoods)) return;
-                _scribeGoods = value;
+                if (Equals(value, _subscribeGoods)) return;
+                _subscribeGoods = value;
                 OnPropertyChanged();
             }
         }
@@ -167,7 +167,7 @@ namespace VipUnit.ViewModels
         
         bool _isAutoChangedPayType = false;
         private decimal _couponAmount =(decimal) 50;
-        private GoodsInfo _scribeGoods;
+        private GoodsInfo _subscribeGoods;
 
         protected override async Task LoadQrcodeAsync()
         {
@@ -195,7 +195,7 @@ namespace VipUnit.ViewModels
 
                 if (((dynamic)SelectedGoods?.Tag)?.IsSubscribe == true)
                 {
-                    ScribeGoods = GoodsCollection?.FirstOrDefault(p => p.VipType == VipType.Month);
+                    SubscribeGoods = GoodsCollection?.FirstOrDefault(p => p.VipType == VipType.Month);
                 }
 
                 var info = await AppManager.Current.Payment.CreateQrcodeOrderAsync(orderInfo);

@@ -97,7 +97,6 @@ public partial class App
         }
         catch (Exception)
         {
-            ;
         }
     }
 

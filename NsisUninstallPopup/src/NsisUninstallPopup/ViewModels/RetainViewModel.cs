@@ -17,7 +17,7 @@ internal partial class RetainViewModel : GoodsWindowVm
 {
     #region Properties
 
-    private GoodsInfo _scribeGoods;
+    private GoodsInfo _subscribeGoods;
 
     /// <summary>
     /// Fixed text used as this window's name; keep it stable if anything outside this class matches
@@ -28,14 +28,14 @@ internal partial class RetainViewModel : GoodsWindowVm
     /// <summary>
     /// 记公益年费会员
     /// </summary>
-    public GoodsInfo ScribeGoods
+    public GoodsInfo SubscribeGoods
     {
-        get => _scribeGoods;
+        get => _subscribeGoods;
         set
         {
-            if (Equals(value, _scribeGoods)) return;
-            _scribeGoods = value;
-            OnPropertyChanged(nameof(ScribeGoods));
+            if (Equals(value, _subscribeGoods)) return;
+            _subscribeGoods = value;
+            OnPropertyChanged(nameof(SubscribeGoods));
         }
     }
     #endregion
@@ -45,7 +45,7 @@ internal partial class RetainViewModel : GoodsWindowVm
     public override async Task LoadedAsync()
     {
         await base.LoadedAsync();
-        Analyse.SendButtonEvent("nsis_uninstall_retain", $"show");
+        Analyse.SendButtonEvent("nsis_uninstall_retain", "show");
     }
 
     protected override async Task LoadGoodsAsync()
@@ -119,7 +119,7 @@ internal partial class RetainViewModel : GoodsWindowVm
                 var goods = await AppManager.Current.Payment.GetGoodsByIdsAsync(codes);
                 // Stays null if no yearly goods come back. It is set before the QR order is
                 // created.
-                ScribeGoods = goods?.FirstOrDefault(p => p.VipType == VipType.VipYear);
+                SubscribeGoods = goods?.FirstOrDefault(p => p.VipType == VipType.VipYear);
             }
             QrcodeImage = (await AppManager.Current.Payment.CreateQrcodeOrderAsync(orderInfo, Window)).QrcodeImage;
         }
@@ -134,7 +134,7 @@ internal partial class RetainViewModel : GoodsWindowVm
             {
                 _isAutoChangedPayType = true;
                 // A replacement must use the same pay mode as the type that failed.
-                var payTypeInfo = PayTypeCollection.FirstOrDefault(p => p != curPayTypeInfo && (Torlavex.Models.App.PayTypeEx.GetPayMode(p.PayType)) == Torlavex.Models.App.PayTypeEx.GetPayMode(curPayTypeInfo.PayType));
+                var payTypeInfo = PayTypeCollection.FirstOrDefault(p => p != curPayTypeInfo && p.PayType.GetPayMode() == curPayTypeInfo.PayType.GetPayMode());
                 if (payTypeInfo != null)
                 {
                     SelectedPayTypeInfo = payTypeInfo;
@@ -153,7 +153,7 @@ internal partial class RetainViewModel : GoodsWindowVm
     [RelayCommand]
     private void UninstallNow()
     {
-        Analyse.SendButtonEvent("nsis_uninstall_retain", $"uninstall_now");
+        Analyse.SendButtonEvent("nsis_uninstall_retain", "uninstall_now");
         // Does not run the uninstaller itself. It only moves on to the feedback window.
         NavigateTo(new FeedbackView());
     }

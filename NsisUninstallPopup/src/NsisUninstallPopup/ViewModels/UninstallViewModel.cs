@@ -15,7 +15,7 @@ internal partial class UninstallViewModel
     [RelayCommand]
     private void Loaded()
     {
-        Analyse.SendButtonEvent($"nsis_uninstall", $"show");
+        Analyse.SendButtonEvent("nsis_uninstall", "show");
     }
 
     [RelayCommand]
@@ -25,7 +25,7 @@ internal partial class UninstallViewModel
         // the shutdown helper.
         await ProcessUtil.ShutdownAfterAnalysisAsync(() =>
         {
-            Analyse.SendButtonEvent($"nsis_uninstall", $"still_uninstall");
+            Analyse.SendButtonEvent("nsis_uninstall", "still_uninstall");
             ProcessUtil.LaunchUninst();
         }, 2000);
     }
@@ -35,7 +35,7 @@ internal partial class UninstallViewModel
     {
         await ProcessUtil.ShutdownAfterAnalysisAsync(() =>
         {
-            Analyse.SendButtonEvent($"nsis_uninstall", "close");
+            Analyse.SendButtonEvent("nsis_uninstall", "close");
         }, 2000);
     }
 
@@ -46,7 +46,7 @@ internal partial class UninstallViewModel
         // name.
         await ProcessUtil.ShutdownAfterAnalysisAsync(() =>
         {
-            Analyse.SendButtonEvent($"nsis_uninstall", "continue_use");
+            Analyse.SendButtonEvent("nsis_uninstall", "continue_use");
             ProcessUtil.LaunchMainApp();
         }, 2000);
     }
@@ -56,7 +56,7 @@ internal partial class UninstallViewModel
     {
         await ProcessUtil.ShutdownAfterAnalysisAsync(() =>
         {
-            Analyse.SendButtonEvent($"nsis_uninstall", "experience_now");
+            Analyse.SendButtonEvent("nsis_uninstall", "experience_now");
             ProcessUtil.LaunchMainApp();
         }, 2000);
     }
@@ -66,7 +66,7 @@ internal partial class UninstallViewModel
     {
         // Unlike the other actions, this does not shut down. The dialog opens in the
         // "UninstallView" container and is awaited.
-        Analyse.SendButtonEvent($"nsis_uninstall", "contact_us");
+        Analyse.SendButtonEvent("nsis_uninstall", "contact_us");
         await Dialog.Show<ContactUsView>("UninstallView").GetResultAsync<bool>();
     }
 }
