@@ -1,4 +1,3 @@
-using PluginCommon.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -188,7 +187,7 @@ namespace ViewModule.Utils
                         var errorLines = await GetOutputOrErrorLines(p, false, null, null, null);
 
                         //进程和异步流操作
-                        await p.WaitForExistAsync();
+                        await p.WaitForExitAsync();
 
                         // Detection depends on the archiver's English message text. A corrupt file
                         // ends the call without any password prompt.
@@ -293,7 +292,7 @@ namespace ViewModule.Utils
                                 // 读取错误流
                                 var errorLines = await GetOutputOrErrorLines(p, false, null, null, null);
 
-                                await p.WaitForExistAsync();
+                                await p.WaitForExitAsync();
 
                                 //根据标准错误流判断是否成功
                                 // Zip reports "Wrong password : item", 7z "Data Error in encrypted

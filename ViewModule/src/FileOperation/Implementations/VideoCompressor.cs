@@ -141,7 +141,7 @@ namespace ViewModule.FileOperation.Implementations
             // ffmpeg runs.
             process.BeginErrorReadLine(); // 开始异步读取错误输出
 
-            await process.WaitForExistAsync();
+            await process.WaitForExitAsync();
             // A failed ffmpeg run fails the item instead of reporting it compressed.
             if (process.ExitCode != 0)
                 throw new Exception($"视频压缩失败，ExitCode={process.ExitCode}");
