@@ -106,7 +106,7 @@ namespace ViewModule.Utils
                     continue;
 
                 lines.Add(line);
-                if (line == "Everything is Ok")
+                if (line == SpecialWord.EverythingIsOk)
                     break;
                 if (line.StartsWith(SpecialWord.SubItemErrors))
                 {
@@ -191,12 +191,12 @@ namespace ViewModule.Utils
 
                         // Detection depends on the archiver's English message text. A corrupt file
                         // ends the call without any password prompt.
-                        if (errorLines.Any(line => line.Contains("Cannot open the file as archive")))
+                        if (errorLines.Any(line => line.Contains(SpecialWord.CannotOpenAsArchive)))
                         {
                             error?.Invoke(Languages.Language.Instance.GetResourceValue("FileCorrupted"));
                             return false;
                         }
-                        else if (errorLines.Any(line => line.Contains("Cannot open encrypted archive. Wrong password?")))
+                        else if (errorLines.Any(line => line.Contains(SpecialWord.WrongPasswordToOpen)))
                         {
                             // The first wrong-password result comes from the initial probe, so
                             // Error is reported only after the user has answered at least once.
@@ -297,7 +297,7 @@ namespace ViewModule.Utils
                                 //根据标准错误流判断是否成功
                                 // Zip reports "Wrong password : item", 7z "Data Error in encrypted
                                 // file. Wrong password? : item".
-                                if (!errorLines.Any(line => line.StartsWith("ERROR: Wrong password : ") || line.Contains("Wrong password?")))
+                                if (!errorLines.Any(line => line.StartsWith(SpecialWord.WrongPasswordWithItem) || line.Contains("Wrong password?")))
                                 {
                                     archiveFile.Password = password;
                                     archiveFile.PasswordLoaded = true;
