@@ -355,7 +355,7 @@ namespace ViewModule.Utils
                     // Stderr is drained alongside stdout. The task completes when both readers have
                     // stopped, that is when stdout reading stops and stderr has closed.
                     var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
-                    var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
                     // The stderr reader ends before the process and its streams are disposed.
                     await errorTask;
                 }
@@ -390,7 +390,7 @@ namespace ViewModule.Utils
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
                     var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
-                    var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
                     // The stderr reader ends before the process and its streams are disposed.
                     await errorTask;
                 }
@@ -422,7 +422,7 @@ namespace ViewModule.Utils
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
                     var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
-                    var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
                     // The stderr reader ends before the process and its streams are disposed.
                     await errorTask;
                 }
@@ -452,7 +452,7 @@ namespace ViewModule.Utils
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
                     var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
-                    var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
                     // The stderr reader ends before the process and its streams are disposed.
                     await errorTask;
                 }
@@ -478,7 +478,7 @@ namespace ViewModule.Utils
                         await p.StandardInput.WriteLineAsync(archiveFile.Password);
 
                     var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, token);
-                    var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
+                    await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, token);
                     // The stderr reader ends before the process and its streams are disposed.
                     await errorTask;
                 }
@@ -499,7 +499,7 @@ namespace ViewModule.Utils
                     p.StartInfo = CreateStartInfo(command);
                     p.Start();
                     var errorTask = GetOutputOrErrorLines(p, false, updateProgressAction, reportErrorAction, cancellationToken);
-                    var outputLines = await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, cancellationToken);
+                    await GetOutputOrErrorLines(p, true, updateProgressAction, reportErrorAction, cancellationToken);
                     // The stderr reader ends before the process and its streams are disposed.
                     await errorTask;
                 }
