@@ -86,7 +86,7 @@ namespace ViewModule.Extensions
 				{
 					// Folder names match case-insensitively, so "Docs" and "docs" merge into one
 					// node.
-					var archiveItem = parentItem.SubArchiveItems.FirstOrDefault(item => item.IsFolder && string.Equals(item.Name, subPaths[j], System.StringComparison.OrdinalIgnoreCase));
+					var archiveItem = parentItem.SubArchiveItems.FirstOrDefault(item => item.IsFolder && string.Equals(item.Name, subPaths[j], StringComparison.OrdinalIgnoreCase));
 					if (archiveItem == null)
 					{
 						archiveItem = new ArchiveItem() { IsFolder = true, Path = Path.Combine(parentItem.Path, subPaths[j]), IsRootDirectory= parentItem == virtualRootItem, ParentDirItem = parentItem };

@@ -46,11 +46,11 @@ namespace ViewModule.Structures
                 if (isSupportFilterEx)
                 {
                     Win32Api.ChangeWindowMessageFilterEx((HWND)handle, message,
-                        Windows.Win32.UI.WindowsAndMessaging.WINDOW_MESSAGE_FILTER_ACTION.MSGFLT_ALLOW,
+                        WINDOW_MESSAGE_FILTER_ACTION.MSGFLT_ALLOW,
                         &changeFilterStruct);
                 }
                 else
-                    Win32Api.ChangeWindowMessageFilter(message, Windows.Win32.UI.WindowsAndMessaging.CHANGE_WINDOW_MESSAGE_FILTER_FLAGS.MSGFLT_ADD);
+                    Win32Api.ChangeWindowMessageFilter(message, CHANGE_WINDOW_MESSAGE_FILTER_FLAGS.MSGFLT_ADD);
             }
         }
 

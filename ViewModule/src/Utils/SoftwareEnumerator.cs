@@ -111,11 +111,11 @@ namespace ViewModule.Utils
 
                             if (!string.IsNullOrEmpty(displayIcon))
                             {
-                                installPath = System.IO.Path.GetDirectoryName(displayIcon);
+                                installPath = Path.GetDirectoryName(displayIcon);
                             }
                             else if (!string.IsNullOrEmpty(uninstallString))
                             {
-                                installPath = System.IO.Path.GetDirectoryName(uninstallString);
+                                installPath = Path.GetDirectoryName(uninstallString);
                             }
                         }
 
@@ -129,7 +129,7 @@ namespace ViewModule.Utils
                                 DisplayName = displayName,
                                 Version = softwareKey.GetValue("DisplayVersion") as string,
                                 Publisher = softwareKey.GetValue("Publisher") as string,
-                                InstallPath = System.IO.Path.GetFullPath(installPath).TrimEnd('\\'),
+                                InstallPath = Path.GetFullPath(installPath).TrimEnd('\\'),
                                 IconPath = displayIcon,
                                 IsCompressed = IsFolderCompressed(installPath)
                             };
@@ -175,7 +175,7 @@ namespace ViewModule.Utils
             displayIcon = displayIcon.Trim('"');
             displayIcon = Environment.ExpandEnvironmentVariables(displayIcon);
 
-            var ext = System.IO.Path.GetExtension(displayIcon).ToLower();
+            var ext = Path.GetExtension(displayIcon).ToLower();
             if (ext == ".exe" || ext == ".dll" || ext == ".ico")
                 return displayIcon;
 

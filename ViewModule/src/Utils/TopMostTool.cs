@@ -42,16 +42,16 @@ namespace ViewModule.Utils
         /// </summary>
         public static void TopMostWindows()
         {
-            System.Windows.Application.Current?.Dispatcher.Invoke(() =>
+            Application.Current?.Dispatcher.Invoke(() =>
             {
-                if (System.Windows.Application.Current?.MainWindow is not null)
+                if (Application.Current?.MainWindow is not null)
                 {
-                    if (!System.Windows.Application.Current.MainWindow.IsVisible)
+                    if (!Application.Current.MainWindow.IsVisible)
                     {
-                        System.Windows.Application.Current.MainWindow.Show();
+                        Application.Current.MainWindow.Show();
                     }
 
-                    var hWnd = new System.Windows.Interop.WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle;
+                    var hWnd = new WindowInteropHelper(Application.Current.MainWindow).Handle;
                     // 1 is SW_SHOWNORMAL, which restores a minimized window before it is
                     // activated.
                     ShowWindowAsync(hWnd, 1);
@@ -62,7 +62,7 @@ namespace ViewModule.Utils
 
         public static void TopMostWindows(Window window)
         {
-            System.Windows.Application.Current?.Dispatcher.Invoke(() =>
+            Application.Current?.Dispatcher.Invoke(() =>
             {
                 if (window is not null)
                 {

@@ -16,7 +16,7 @@ namespace ViewModule.Utils
         /// </summary>
         public static async Task<List<VersionCompair>?> VersionCompairAsync()
         {
-            var factory = Prism.Ioc.ContainerLocator.Container.Resolve<IHttpClientFactory>();
+            var factory = ContainerLocator.Container.Resolve<IHttpClientFactory>();
             if(factory is null) return null;
 
             var data = await factory.CreateClient().FetchContentAsync("Config/version.json", "windows-zip");
