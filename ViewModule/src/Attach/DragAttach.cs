@@ -140,19 +140,19 @@ public static class DragAttach
         {
             // Dividing by the scale turns device pixels into WPF units, so 300 px at scale 1.5
             // becomes 200.
-            var p = new System.Windows.Point(point.X / scale, point.Y / scale);
+            var dropPoint = new System.Windows.Point(point.X / scale, point.Y / scale);
             // The tree is searched on every drop, so later-added elements are found. Only a local
             // value marks an element, and only a local true counts.
-            var rs = FindElementsWithAttachedProperty(window, IsDragElementProperty);
+            var elements = FindElementsWithAttachedProperty(window, IsDragElementProperty);
 
             // Every hit element runs its command, so overlapping targets all receive the drop.
-            foreach (var element in rs ?? Array.Empty<DependencyObject>())
+            foreach (var element in elements ?? Array.Empty<DependencyObject>())
             {
-                if (!HitElement(element, p)) continue;
+                if (!HitElement(element, dropPoint)) continue;
 
-                var format = GetValidateFormat(element);
+                var validateFormat = GetValidateFormat(element);
 
-                if (format)
+                if (validateFormat)
                 {
                     var formats = GetSupportFormat(element);
                     if (formats == null || !formats.Any()) continue;
@@ -160,9 +160,9 @@ public static class DragAttach
                     // Extensions are compared lower-cased with the dot, so SupportFormat entries
                     // must look like ".zip". One matching file is enough, and the command still
                     // receives every dropped file.
-                    var s = files?.Where(p => formats.Contains(Path.GetExtension(p).ToLower()))
+                    var matchingFiles = files?.Where(p => formats.Contains(Path.GetExtension(p).ToLower()))
                         .ToArray();
-                    if (s == null || !s.Any()) continue;
+                    if (matchingFiles == null || !matchingFiles.Any()) continue;
                     
                     var cmd = GetDragCommand(element);
                     if (cmd.CanExecute(files)) cmd.Execute(files);

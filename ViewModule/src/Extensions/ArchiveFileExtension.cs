@@ -26,7 +26,7 @@ namespace ViewModule.Extensions
 			for (int i = 0; i < startLineIndices.Count; i++)
 			{
 				string path = null;
-				bool hasFolder = false;
+				bool isFolder = false;
 				long size = 0;
 				long packedSize = 0;
 				bool isEncryped = false;
@@ -45,7 +45,7 @@ namespace ViewModule.Extensions
 					}
 					else if (line == "Folder = +")
 					{
-						hasFolder = true;
+						isFolder = true;
 					}
 					else if (line.StartsWith("Size = "))
 					{
@@ -57,7 +57,7 @@ namespace ViewModule.Extensions
 					}
 					else if (line == "Attributes = D")
 					{
-						hasFolder = true;
+						isFolder = true;
 					}
 					else if (line == "Encrypted = +")
 					{
@@ -81,7 +81,7 @@ namespace ViewModule.Extensions
 				int foldersCount = subPaths.Length ;
 				// For a file the last segment is its name, so "a\b\c.txt" walks folders "a" and
 				// "b" only.
-				if (!hasFolder) foldersCount--;
+				if (!isFolder) foldersCount--;
 				for (int j = 0; j < foldersCount; j++)
 				{
 					// Folder names match case-insensitively, so "Docs" and "docs" merge into one
@@ -107,7 +107,7 @@ namespace ViewModule.Extensions
 					archiveItem.AccessedTime = new string[] { archiveItem.AccessedTime, lastAccessTime }.Max();
 					parentItem = archiveItem;
 				}
-				if (hasFolder)
+				if (isFolder)
 				{
 					continue;
 				}

@@ -20,9 +20,9 @@ public static class FileOperationExtension
         
 		// The type needs a public parameterless constructor, and this single instance is
 		// configured before it is registered.
-		var i = (ICompressor<TOption>)Activator.CreateInstance(implType) ;
-        i.ConfigureOptions(func);
-        registry.RegisterInstance(i);
+		var compressor = (ICompressor<TOption>)Activator.CreateInstance(implType) ;
+        compressor.ConfigureOptions(func);
+        registry.RegisterInstance(compressor);
 	}
 
     private static Type FindCompressorTypeFor<TOption>(Type genericBaseTypeDefinition) where TOption : BaseOptions, new()
@@ -45,8 +45,8 @@ public static class FileOperationExtension
 
         if (null == implType) throw new InvalidOperationException($"未找到 {nameof(IDecompressor<TOption>)}<{typeof(TOption).Name}> 的实现类");
 
-		var i = (IDecompressor<TOption>)Activator.CreateInstance(implType);
-		i.ConfigureOptions(func);
-		registry.RegisterInstance(i);
+		var decompressor = (IDecompressor<TOption>)Activator.CreateInstance(implType);
+		decompressor.ConfigureOptions(func);
+		registry.RegisterInstance(decompressor);
 	}
 }

@@ -43,8 +43,8 @@ public static class LiteDBHelper
                 // only when a new row is written.
                 if (HistoryCollection.Exists(x => x.AppName == item.AppName && x.AppPath == item.AppPath) == false)
                 {
-                    var tmp = HistoryCollection.Insert(item);
-                    item.Id = tmp.AsObjectId;
+                    var id = HistoryCollection.Insert(item);
+                    item.Id = id.AsObjectId;
                 }
 
                 return HistoryCollection.FindAll();

@@ -54,8 +54,8 @@ namespace ViewModule.Utils
             // the dialog's operation does.
             await await Application.Current.Dispatcher.InvokeAsync(new Func<Task>(async () =>
             {
-                var e = Dialog.Show<ProgressView>(token);
-                await e.Initialize<ProgressViewModel>(s =>
+                var dialog = Dialog.Show<ProgressView>(token);
+                await dialog.Initialize<ProgressViewModel>(s =>
                 {
                     // The dialog shares the option's cancellation source, so cancelling in the
                     // dialog reaches the plugin. Progress and OperatingItem must be wired before

@@ -35,23 +35,23 @@ namespace ViewModule.Utils
         /// </summary>
         public static IEnumerable<SoftwareInfo> GetInstalledSoftware()
         {
-            var softwares = new HashSet<string>();
+            var installPaths = new HashSet<string>();
 
             foreach (var software in GetRegistrySoftware(RegistryHive.LocalMachine, RegistryView.Registry64))
             {
-                if (softwares.Add(software.InstallPath))
+                if (installPaths.Add(software.InstallPath))
                     yield return software;
             }
 
             foreach (var software in GetRegistrySoftware(RegistryHive.LocalMachine, RegistryView.Registry32))
             {
-                if (softwares.Add(software.InstallPath))
+                if (installPaths.Add(software.InstallPath))
                     yield return software;
             }
 
             foreach (var software in GetRegistrySoftware(RegistryHive.CurrentUser, RegistryView.Default))
             {
-                if (softwares.Add(software.InstallPath))
+                if (installPaths.Add(software.InstallPath))
                     yield return software;
             }
         }
