@@ -307,7 +307,6 @@ namespace ViewModule.Utils
                     s.TokenSource = options.CancellationTokenSource;
                     s.Options = options;
                     s.IsSimple = false;
-                    s.Options = options;
                     options.Progress = s.Progress;
                     // The trial count below is decremented whether the operation succeeded, failed
                     // or was cancelled.
