@@ -310,16 +310,16 @@ public partial class ZipViewModel : BindableBase
         if (!result) return;
         if (length > 0)
         {
-            var str = new string[length];
+            var fileNames = new string[length];
             for (var i = 0; i < length; i++)
             {
                 // The unmanaged block is an array of length pointers, each IntPtr.Size bytes wide.
                 // In a 64-bit process entry 2 sits at byte offset 16; in a 32-bit process it sits
                 // at offset 8.
-                var p = Marshal.ReadIntPtr(hGlobal, i * IntPtr.Size);
+                var namePtr = Marshal.ReadIntPtr(hGlobal, i * IntPtr.Size);
                 // A null entry pointer becomes an empty string rather than null, so the array
                 // handed to the dialog holds no nulls.
-                str[i] = Marshal.PtrToStringUni(p) ?? string.Empty;
+                fileNames[i] = Marshal.PtrToStringUni(namePtr) ?? string.Empty;
             }
 
             await WinTypeDialog.ShowDialog<CompressView, CompressViewModel>(null!,
@@ -329,7 +329,7 @@ public partial class ZipViewModel : BindableBase
                     AdaptiveToOwner = true,
                     MaskOpacity = 0.1,
                     IsDragElement = true
-                }, s => { s.FileNames = str; }).GetResultAsync<bool>();
+                }, s => { s.FileNames = fileNames; }).GetResultAsync<bool>();
             // The block is released only after the dialog closes, and only in this branch. The
             // strings were already copied into managed memory above, so nothing reads the block
             // after this point.
@@ -550,7 +550,7 @@ public partial class ZipViewModel : BindableBase
             return;
         }
 
-        var optionPptHelper = new PptPluginOption
+        var pptOption = new PptPluginOption
         {
             Error = Error,
             OperationCompleted = b =>
@@ -566,7 +566,7 @@ public partial class ZipViewModel : BindableBase
                     .GetResultAsync<bool>();
             }
         };
-        await OperationUtil.FileOperateAsync(files, optionPptHelper, "ZipView", _ppt);
+        await OperationUtil.FileOperateAsync(files, pptOption, "ZipView", _ppt);
     }
 
     [RelayCommand]
@@ -585,7 +585,7 @@ public partial class ZipViewModel : BindableBase
             return;
         }
 
-        var optionPptHelper = new PptPluginOption
+        var pptOption = new PptPluginOption
         {
             Error = Error,
             OperationCompleted = b =>
@@ -601,7 +601,7 @@ public partial class ZipViewModel : BindableBase
                     .GetResultAsync<bool>();
             }
         };
-        await OperationUtil.FileOperateAsync(dialog.FileNames, optionPptHelper, "ZipView", _ppt);
+        await OperationUtil.FileOperateAsync(dialog.FileNames, pptOption, "ZipView", _ppt);
     }
     #endregion
 
