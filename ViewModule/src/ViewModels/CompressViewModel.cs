@@ -42,13 +42,13 @@ public partial class CompressViewModel : OperationBaseViewModel
 
     private string? _secret;
 
-    public ViewModule.Models.CompressLevel? CurrentCompressLevel
+    public CompressLevel? CurrentCompressLevel
     {
         get => _currentCompressLevel;
         set => SetProperty(ref _currentCompressLevel, value);
     }
 
-    public ViewModule.Models.VolumeUnit? CurrentVolumeSize
+    public VolumeUnit? CurrentVolumeSize
     {
         get => _currentVolumeSize;
         set => SetProperty(ref _currentVolumeSize, value);
@@ -60,13 +60,13 @@ public partial class CompressViewModel : OperationBaseViewModel
         set => SetProperty(ref _volumeSizeText, value);
     }
 
-    public ViewModule.Models.CompressFormat? CurrentFormat
+    public CompressFormat? CurrentFormat
     {
         get => _currentFormat;
         set => SetProperty(ref _currentFormat, value);
     }
 
-    public ViewModule.Models.VolumeUnit? CurrentVolumeUnit
+    public VolumeUnit? CurrentVolumeUnit
     {
         get => _currentVolumeUnit;
         set => SetProperty(ref _currentVolumeUnit, value);
@@ -82,7 +82,7 @@ public partial class CompressViewModel : OperationBaseViewModel
     #region Commands
 
     [RelayCommand]
-    private void FormatChanged(ViewModule.Models.CompressFormat format)
+    private void FormatChanged(CompressFormat format)
     {
         CurrentFormat = format;
         // These three formats are offered only for a single file (see Loaded); they and tar, for
@@ -99,7 +99,7 @@ public partial class CompressViewModel : OperationBaseViewModel
     }
 
     [RelayCommand]
-    private void CompressModeChanged(ViewModule.Enums.CompressMode mode)
+    private void CompressModeChanged(CompressMode mode)
     {
         CompressMode = mode;
         switch (mode)
@@ -109,13 +109,13 @@ public partial class CompressViewModel : OperationBaseViewModel
             default:
             {
                 CurrentFormat = Formats?.FirstOrDefault(p => p.Name.Equals("zip"));
-                CurrentCompressLevel = ViewModule.Structures.CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 5);
+                CurrentCompressLevel = CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 5);
                 break;
             }
-            case ViewModule.Enums.CompressMode.SmallVolume:
+            case CompressMode.SmallVolume:
             {
                 CurrentFormat = Formats?.FirstOrDefault(p => p.Name.Equals("7z"));
-                CurrentCompressLevel = ViewModule.Structures.CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 9);
+                CurrentCompressLevel = CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 9);
                 break;
             }
         }
@@ -125,7 +125,7 @@ public partial class CompressViewModel : OperationBaseViewModel
     /// Raises no change notification; SmallVolume is one of the modes that Operate gates behind
     /// membership.
     /// </summary>
-    public ViewModule.Enums.CompressMode CompressMode { get; set; }
+    public CompressMode CompressMode { get; set; }
 
     [RelayCommand]
     private async Task InputSecret()
@@ -238,15 +238,15 @@ public partial class CompressViewModel : OperationBaseViewModel
             // membership page on compress.
             CurrentFormat = Formats?.FirstOrDefault(p => p.Name.Equals("7z"));
             CurrentCompressLevel =
-                ViewModule.Structures.CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 9);
-            CurrentVolumeSize = ViewModule.Structures.CompressParam.Instance.VolumeSize?.FirstOrDefault();
+                CompressParam.Instance.Levels?.FirstOrDefault(p => p.Level == 9);
+            CurrentVolumeSize = CompressParam.Instance.VolumeSize?.FirstOrDefault();
             // Needs at least three units; with fewer, indexing throws.
-            CurrentVolumeUnit = ViewModule.Structures.CompressParam.Instance.VolumeUnit[2];
+            CurrentVolumeUnit = CompressParam.Instance.VolumeUnit[2];
         }
     }
 
     [RelayCommand]
-    private void VolumeSizeChanged(ViewModule.Models.VolumeUnit unit)
+    private void VolumeSizeChanged(VolumeUnit unit)
     {
         // A null selection, or the custom entry, leaves the current unit unchanged.
         if (null == unit)
@@ -254,7 +254,7 @@ public partial class CompressViewModel : OperationBaseViewModel
         if (unit?.Unit?.Equals("自定义") ?? false)
             return;
         // A preset size switches the unit to the matching preset unit, when one exists.
-        var cur = ViewModule.Structures.CompressParam.Instance.VolumeUnit.FirstOrDefault(
+        var cur = CompressParam.Instance.VolumeUnit.FirstOrDefault(
             p => p.Unit.Equals(unit.Unit));
         if (cur is not null)
             CurrentVolumeUnit = cur;
@@ -266,7 +266,7 @@ public partial class CompressViewModel : OperationBaseViewModel
 
         // A member-only format, SmallVolume mode or a password each require membership. A
         // non-member gets the membership page and nothing is compressed.
-        if (CurrentFormat?.NeedVip == true || CompressMode == Enums.CompressMode.SmallVolume || AddSecret)
+        if (CurrentFormat?.NeedVip == true || CompressMode == CompressMode.SmallVolume || AddSecret)
             if (!Torlavex.AppBase.AppManager.Current.Account.User.IsVip)
             {
                 VipUtil.OpenVip("压缩-立即压缩");
@@ -280,7 +280,7 @@ public partial class CompressViewModel : OperationBaseViewModel
             {
                 Description = VolumeSizeText,
                 Unit = CurrentVolumeUnit.Unit
-            }, CurrentVolumeUnit, CurrentCompressLevel, Error, Enums.OperationMode.CompressNow);
+            }, CurrentVolumeUnit, CurrentCompressLevel, Error, OperationMode.CompressNow);
         // Closes once CompressAsync returns, whether or not Error was called.
         CloseAction?.Invoke();
     }
@@ -298,13 +298,13 @@ public partial class CompressViewModel : OperationBaseViewModel
         });
     }
 
-    private ViewModule.Models.CompressLevel? _currentCompressLevel;
+    private CompressLevel? _currentCompressLevel;
 
-    private ViewModule.Models.VolumeUnit? _currentVolumeSize;
+    private VolumeUnit? _currentVolumeSize;
 
-    private ViewModule.Models.CompressFormat? _currentFormat;
+    private CompressFormat? _currentFormat;
 
-    private ViewModule.Models.VolumeUnit? _currentVolumeUnit;
+    private VolumeUnit? _currentVolumeUnit;
 
     private string? _volumeSizeText;
 
