@@ -76,7 +76,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
             };
 
             // InputPassword is called when the archive asks for a password.
-            var result = await Utils.SevenZip.TryLoadArchiveItems(ArchiveFile, InputPassword,
+            var result = await SevenZip.TryLoadArchiveItems(ArchiveFile, InputPassword,
                 ValidateResult, LoadedFail);
             if (result)
             {
@@ -100,7 +100,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
                 Growl.Warning(new GrowlInfo
                 {
                     WaitTime = 2,
-                    Message = Languages.Language.Instance.GetResourceValue("DvPwdError"),
+                    Message = Language.Instance.GetResourceValue("DvPwdError"),
                     Token = "ZipView",
                     FlowDirection = FlowDirection.LeftToRight
                 });
@@ -108,7 +108,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
         }
     }
 
-    private async ValueTask<string> InputPassword(int arg)
+    private async ValueTask<string> InputPassword(int attempts)
     {
         var secret = await WinTypeDialog.ShowDialog<PasswordView, PasswordViewModel>(null,
                 Application.Current.MainWindow, new DialogInfo
@@ -145,7 +145,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
         {
             // A back item returns to its parent's parent's children. When that grandparent is
             // null, it returns to the archive root.
-            var tmp = item.IsBackItem
+            var items = item.IsBackItem
                 ? item.ParentDirItem?.ParentDirItem is null
                     ? ArchiveFile!.ArchiveItems
                     : item.ParentDirItem?.ParentDirItem?.SubArchiveItems
@@ -153,7 +153,7 @@ public partial class DecompressViewModel : OperationBaseViewModel
             //清空之前的数据
             ArchiveItems?.Clear();
 
-            ArchiveItems?.AddRange(tmp);
+            ArchiveItems?.AddRange(items);
         }
         else
         {
