@@ -143,9 +143,9 @@ public partial class AppSettingViewModel : BindableBase
 
             SettingUtil.SaveSetting(_appSettingInfo);
             SettingUtil.SaveLanguage(Language);
-            var e = FileTypes?.Where(p => !p.IsSelected).Select(x => x.AssociateFile?.Extension);
+            var unselected = FileTypes?.Where(p => !p.IsSelected).Select(x => x.AssociateFile?.Extension);
             // Unchecked extensions are unregistered before checked ones are registered.
-            FileAssociation.DesktopFileAssociationUtil.CancelAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), e != null ? [..e] : null);
+            FileAssociation.DesktopFileAssociationUtil.CancelAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), unselected != null ? [..unselected] : null);
             FileAssociation.DesktopFileAssociationUtil.SetAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), Environment.ProcessPath,
                 System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons"),
                 _appSettingInfo.AssociatedFileFormat?.ToArray() ?? []);

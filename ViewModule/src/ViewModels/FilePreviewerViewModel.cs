@@ -119,10 +119,10 @@ namespace ViewModule.ViewModels
             {
                 // For a back item, ParentDirItem is the folder being left, so the target is its
                 // parent; a null grandparent means the archive root.
-                var tmp = item.IsBackItem ? (item.ParentDirItem?.ParentDirItem == null ? ArchiveFile.ArchiveItems : item.ParentDirItem?.ParentDirItem?.SubArchiveItems) : (item?.SubArchiveItems);
+                var folderItems = item.IsBackItem ? (item.ParentDirItem?.ParentDirItem == null ? ArchiveFile.ArchiveItems : item.ParentDirItem?.ParentDirItem?.SubArchiveItems) : (item?.SubArchiveItems);
                 
                 ArchiveItems?.Clear();
-                ArchiveItems?.AddRange(tmp);
+                ArchiveItems?.AddRange(folderItems);
             }
             else
             {
@@ -174,9 +174,9 @@ namespace ViewModule.ViewModels
             }
 
             // The window closes only when extraction reports success.
-            await OperationUtil.DeCompressAsync(new[] { ArchiveFile.FilePath }, output.CreateDirectory(), OperationMode.UnzipNow, null, null, statues =>
+            await OperationUtil.DeCompressAsync(new[] { ArchiveFile.FilePath }, output.CreateDirectory(), OperationMode.UnzipNow, null, null, success =>
             {
-                if (statues)
+                if (success)
                     CloseAction?.Invoke();
             }, "FilePreviewerView");
         }

@@ -77,8 +77,8 @@ namespace ViewModule.ViewModels
 			if (LocalStore.Instance.Get<DateTime>("DisplayTime") == DateTime.MinValue)
 			{
 				//弹出其他软件关联设置界面
-				var App = ContainerLocator.Container.Resolve<AppSettingInfo>();
-				if (!App.IsAssociated)
+				var appSettingInfo = ContainerLocator.Container.Resolve<AppSettingInfo>();
+				if (!appSettingInfo.IsAssociated)
 				{
 					try
 					{
@@ -89,13 +89,11 @@ namespace ViewModule.ViewModels
 							CreateNoWindow = true,
 							UseShellExecute = true,
 						};
-						var aa = new Process()
+						var process = new Process()
 						{
 							StartInfo = processStartInfo
 						};
-						aa.Start();
-						processStartInfo = null;
-						aa = null;
+						process.Start();
 					}
 					catch (Exception ex)
 					{
