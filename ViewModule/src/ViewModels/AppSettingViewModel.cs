@@ -147,7 +147,7 @@ public partial class AppSettingViewModel : BindableBase
             // Unchecked extensions are unregistered before checked ones are registered.
             FileAssociation.DesktopFileAssociationUtil.CancelAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), unselected != null ? [..unselected] : null);
             FileAssociation.DesktopFileAssociationUtil.SetAssociation(AppInfo.Instance.Platform.GetRegisterPrefix(), Environment.ProcessPath,
-                System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons"),
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons"),
                 _appSettingInfo.AssociatedFileFormat?.ToArray() ?? []);
             FileAssociation.DesktopFileAssociationUtil.FlushIcons();
 

@@ -99,7 +99,7 @@ namespace ViewModule.ViewModels
 					{
 						// Launch failures are only logged, so the guide and navigation still go
 						// ahead.
-						System.Console.WriteLine(ex);
+						Console.WriteLine(ex);
 					}
 				}
 

@@ -26,7 +26,7 @@ namespace ViewModule.ViewModels;
 
 public partial class VideoCompressViewModel : OperationBaseViewModel
 {
-    private readonly Plugin.IPlugin _plugin = Prism.Ioc.ContainerLocator.Container.Resolve<Plugin.IPlugin>("Video");
+    private readonly Plugin.IPlugin _plugin = ContainerLocator.Container.Resolve<Plugin.IPlugin>("Video");
 
     public VideoCompressViewModel()
     {
