@@ -42,11 +42,10 @@ public class Compressor : CompressorBase<CompressionOptions>
         //重置压缩的时候判断包名是否重复
         Option.Output = packageFile;
         
-        var result = SevenZip.Compress(commandLine,
+        await SevenZip.Compress(commandLine,
             UpdateProgress,
             ReportError, Option.CancellationTokenSource.Token);
         
-        await result;
         // A cancelled compression ends here: it is neither reported done nor revealed.
         if (Option.CancellationTokenSource.IsCancellationRequested)
             return;
@@ -109,7 +108,7 @@ public class Compressor : CompressorBase<CompressionOptions>
     {
         // With no format or an empty source list, both parts are empty strings.
         if (Option?.CompressFormat == null || Option?.SourceNames?.Any() == false)
-            return new ValueTuple<string, string>("", "");
+            return ("", "");
 
         string packagePath = GetExportPackagePath();
         string formatAlias = Get7ZipFormatAlias(Option?.CompressFormat?.Name);
@@ -127,7 +126,7 @@ public class Compressor : CompressorBase<CompressionOptions>
         AppendDeleteSourceOption(command);
 
 
-        return new ValueTuple<string, string>(command.ToString(), packagePath);
+        return (command.ToString(), packagePath);
     }
 
     /// <summary>

@@ -107,7 +107,7 @@ public abstract class CompressorBase<TOptions> : IDisposable,ICompressor<TOption
     /// </summary>
     public void Cancel()
     {
-        ((BaseOptions)Option)?.CancellationTokenSource?.Cancel();
+        Option?.CancellationTokenSource?.Cancel();
     }
     
     /// <summary>
@@ -115,6 +115,6 @@ public abstract class CompressorBase<TOptions> : IDisposable,ICompressor<TOption
     /// </summary>
     public void Dispose()
     {
-        ((BaseOptions)Option)?.CancellationTokenSource?.Dispose();
+        Option?.CancellationTokenSource?.Dispose();
     }
 }

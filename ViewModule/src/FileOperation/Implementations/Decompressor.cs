@@ -45,12 +45,9 @@ namespace ViewModule.FileOperation.Implementations
                         var file = new ArchiveFile { FilePath = p };
                         // A failed item load or password check ends only this archive. No
                         // completion callback fires for it.
-                        var flag = await SevenZip.TryLoadArchiveItems(file, Option?.ValidatePassword, Option?.ValidateResult, Option?.Error);
-                        var result = !flag;
-                        if (result) return;
+                        if (!await SevenZip.TryLoadArchiveItems(file, Option?.ValidatePassword, Option?.ValidateResult, Option?.Error)) return;
 
-                        result = !await SevenZip.TryGetArchivePassword(file, Option?.ValidatePassword);
-                        if (result) return;
+                        if (!await SevenZip.TryGetArchivePassword(file, Option?.ValidatePassword)) return;
 
                         // Option cannot be null here, because the base call has already thrown in
                         // that case. Each archive keeps its own folder, since the archives run at
@@ -139,8 +136,7 @@ namespace ViewModule.FileOperation.Implementations
                 {
                     // Wrong-password messages are ignored, since the password was checked earlier.
                     // Any other message marks the item failed.
-                    var result = !msg.StartsWith("ERROR: Wrong password : ");
-                    if (result)
+                    if (!msg.StartsWith("ERROR: Wrong password : "))
                     {
                         var tip = "这个压缩文件格式未知或者数据已经被损坏：" + Environment.NewLine + msg;
                         Option?.ItemCompleted?.Invoke(false, path, tip);

@@ -101,7 +101,7 @@ namespace ViewModule.FileOperation.Implementations
                             if (Option.Value == null)
                                 throw new ArgumentException("SpecifySize模式必须指定targetValue（目标大小KB）");
                             // Value is in KB. It becomes bytes here, so 200 gives 204800.
-                            bool result = await ImageSharpUtil.CompressImageToSizeAsync(image, output, (uint)Option.Value * 1024);
+                            await ImageSharpUtil.CompressImageToSizeAsync(image, output, (uint)Option.Value * 1024);
                             break;
 
                         case ImageCompressMode.SmartCompression:
