@@ -225,11 +225,11 @@ public class Compressor : CompressorBase<CompressionOptions>
 
         // A source that is neither a file nor a folder leaves the name empty, so the path is built
         // from Output alone.
-        var folder = Path.Combine(Option?.Output, fileName.Trim());
+        var pathWithoutExt = Path.Combine(Option?.Output, fileName.Trim());
         // With a split size 7-Zip writes name.ext.001, ..., so the name is taken when that first
         // part exists.
         var part = double.TryParse(Option?.VolumeSize, out var volumeSize) && volumeSize > 0 ? ".001" : "";
-        return folder.GenerateUniqueFileName(
+        return pathWithoutExt.GenerateUniqueFileName(
             "." + Option?.CompressFormat?.Name + part)[..^part.Length];
     }
 }

@@ -26,7 +26,7 @@ namespace ViewModule.FileOperation.Implementations
                 {
                     // All archives run concurrently. A failure that ends one archive through a
                     // return leaves the others running.
-                    await Task.WhenAll(Option?.SourceNames.Select(async p =>
+                    await Task.WhenAll(Option?.SourceNames.Select(async archivePath =>
                     {
                         //sendBurialPoint
                         if (Option is null || Option.OperationMode.GetValueOrDefault() != OperationMode.UnzipNow)
@@ -42,7 +42,7 @@ namespace ViewModule.FileOperation.Implementations
                             });
                         }
 
-                        var file = new ArchiveFile { FilePath = p };
+                        var file = new ArchiveFile { FilePath = archivePath };
                         // A failed item load or password check ends only this archive. No
                         // completion callback fires for it.
                         if (!await SevenZip.TryLoadArchiveItems(file, Option?.ValidatePassword, Option?.ValidateResult, Option?.Error)) return;
@@ -62,10 +62,10 @@ namespace ViewModule.FileOperation.Implementations
                                 // Extracts into a new folder named after the archive, e.g.
                                 // "C:\a\data.zip" goes to "C:\a\data". Only the file name is
                                 // trimmed.
-                                output = Path.Combine(Path.GetDirectoryName(p), Path.GetFileNameWithoutExtension(p.Trim())).CreateDirectory();
+                                output = Path.Combine(Path.GetDirectoryName(archivePath), Path.GetFileNameWithoutExtension(archivePath.Trim())).CreateDirectory();
                                 break;
                             case OperationMode.DeCompressHere:
-                                output = Path.GetDirectoryName(p);
+                                output = Path.GetDirectoryName(archivePath);
                                 break;
                             default:
                                 // Other modes keep the caller's target folder, trimmed.
@@ -75,7 +75,7 @@ namespace ViewModule.FileOperation.Implementations
 
                         // When this is false, OpenAsZip has already reported the item. The finish
                         // events, source deletion and completion are then skipped.
-                        if (!await OpenAsZip(file, p, output?.Trim()))
+                        if (!await OpenAsZip(file, archivePath, output?.Trim()))
                         {
                             Option?.Error?.Invoke("文件解压异常");
                             return;
@@ -99,12 +99,12 @@ namespace ViewModule.FileOperation.Implementations
 
                         // Each item path is joined to the output folder, e.g. "C:\a\data" with
                         // "docs\x.txt" gives "C:\a\data\docs\x.txt".
-                        var path = file.ArchiveItems?.Select(k => Path.Combine(output, k.Path)).ToArray();
-                        if (path is not null && path.Length > 0 && (Option?.IsExplore ?? false))
-                            FileUtil.FocusFiles(path);
+                        var itemPaths = file.ArchiveItems?.Select(k => Path.Combine(output, k.Path)).ToArray();
+                        if (itemPaths is not null && itemPaths.Length > 0 && (Option?.IsExplore ?? false))
+                            FileUtil.FocusFiles(itemPaths);
 
                         // The source archive is deleted only after extraction succeeded.
-                        if (Option?.DeleteSourceFile ?? false) File.Delete(p);
+                        if (Option?.DeleteSourceFile ?? false) File.Delete(archivePath);
                         // Fires once per archive, not once for the whole batch.
                         Option?.OperationCompleted?.Invoke(true);
                     }));
