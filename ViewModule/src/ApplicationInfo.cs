@@ -23,7 +23,7 @@ namespace ViewModule
         /// </summary>
         private static readonly Lazy<ApplicationInfo> Lazy = new Lazy<ApplicationInfo>(() => new ApplicationInfo());
 
-        public static ApplicationInfo Instance => ApplicationInfo.Lazy.Value;
+        public static ApplicationInfo Instance => Lazy.Value;
 
         public string[] Args { get; set; }
 
