@@ -404,9 +404,9 @@ public partial class IdPhotoCompressViewModel : BindableBase, IDialogResultable<
                 // ImagePath.
                 var option = new IdPhotoPluginOption()
                 {
-                    OutExtension = ext, BackgroundColor = colorHex, Output = TempIdPhotoDirectory, SourcePaths = [ImagePath],SendBurialPoint = p => AppManager.Current.Analysis.SendEvent(p as CustomEventData),ItemCompleted = (b,c,target) =>
+                    OutExtension = ext, BackgroundColor = colorHex, Output = TempIdPhotoDirectory, SourcePaths = [ImagePath],SendBurialPoint = p => AppManager.Current.Analysis.SendEvent(p as CustomEventData),ItemCompleted = (success,source,target) =>
                     {
-                        if (b)
+                        if (success)
                         {
                             changedBgSuccess = true;
                             inputImagePath = target;
