@@ -56,16 +56,16 @@ public class CardPopup : Window
             Background = Brushes.Transparent,
         };
         // 显示窗口
-        var vip = Activator.CreateInstance<T>();
+        var view = Activator.CreateInstance<T>();
 
-        vip.VerticalAlignment = VerticalAlignment.Center;
-        vip.HorizontalAlignment = HorizontalAlignment.Center;
+        view.VerticalAlignment = VerticalAlignment.Center;
+        view.HorizontalAlignment = HorizontalAlignment.Center;
 
-        vip.Height = card.Height ?? vip.Height;
-        vip.Width = card.Width ?? vip.Width;
+        view.Height = card.Height ?? view.Height;
+        view.Width = card.Width ?? view.Width;
 
         // 设置内容
-        popup.Content = vip;
+        popup.Content = view;
         // The window is shown before the position is computed, because ActualWidth and
         // ActualHeight are only known after layout.
         popup.Show();
@@ -115,22 +115,22 @@ public class CardPopup : Window
                     canClose = true;
                     break;
                 case CardAnimation.VerticalMove:
-                    var vanimation = AnimationHelper.CreateAnimation(desktopWorkingArea.Height, card.AnimationDuration);
-                    vanimation.Completed += (_, _) =>
+                    var verticalAnimation = AnimationHelper.CreateAnimation(desktopWorkingArea.Height, card.AnimationDuration);
+                    verticalAnimation.Completed += (_, _) =>
                     {
                         popup.Close();
                     };
-                    popup.BeginAnimation(TopProperty, vanimation);
+                    popup.BeginAnimation(TopProperty, verticalAnimation);
                     e.Cancel = true;
                     canClose = true;
                     break;
                 case CardAnimation.Fade:
-                    var fanimation = AnimationHelper.CreateAnimation(0, card.AnimationDuration);
-                    fanimation.Completed += (_, _) =>
+                    var fadeAnimation = AnimationHelper.CreateAnimation(0, card.AnimationDuration);
+                    fadeAnimation.Completed += (_, _) =>
                     {
                         popup.Close();
                     };
-                    popup.BeginAnimation(OpacityProperty, fanimation);
+                    popup.BeginAnimation(OpacityProperty, fadeAnimation);
                     e.Cancel = true;
                     canClose = true;
                     break;
