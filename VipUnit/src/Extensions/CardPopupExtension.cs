@@ -43,8 +43,7 @@ namespace VipUnit.Extensions
                 cardPopup.Closing += OnClosing;
             });
             cardPopup.Closed += OnClosed;
-            var result = await tcs.Task.ConfigureAwait(false);
-            return result;
+            return await tcs.Task.ConfigureAwait(false);
 
             // The result is taken when closing starts; TrySetResult ignores any later attempt.
             void OnClosing(object sender, CancelEventArgs e) => tcs.TrySetResult(vm.Result);
