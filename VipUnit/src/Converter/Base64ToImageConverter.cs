@@ -19,8 +19,8 @@ public class Base64ToImageConverter : IValueConverter
             {
                 // Only PNG and JPEG data-URI prefixes are stripped. Any other prefix makes
                 // decoding fail, which returns null.
-                string attributed = base64.Replace("data:image/png;base64,", "").Replace("data:image/jpeg;base64,", "");
-                byte[] imageBytes = System.Convert.FromBase64String(attributed);
+                string plainBase64 = base64.Replace("data:image/png;base64,", "").Replace("data:image/jpeg;base64,", "");
+                byte[] imageBytes = System.Convert.FromBase64String(plainBase64);
 
                 using (MemoryStream ms = new MemoryStream(imageBytes))
                 {
