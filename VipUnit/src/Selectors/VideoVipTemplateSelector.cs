@@ -11,7 +11,7 @@ public class VideoVipTemplateSelector : DataTemplateSelector
     public DataTemplate DefaultTemplate { get; set; }
 
     /// <inheritdoc />
-    public override DataTemplate SelectTemplate(object item, System.Windows.DependencyObject container)
+    public override DataTemplate SelectTemplate(object item, DependencyObject container)
     {
         // A non-GoodItem item, a null GoodsInfo, or a Recommended that is null or false all get
         // DefaultTemplate.
