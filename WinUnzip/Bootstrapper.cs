@@ -32,7 +32,7 @@ public static class Bootstrapper
     private const string DefaultFileServer = "http://127.0.0.1:8080/";
 
     /// <summary>
-    /// Keeps the arguments; a first argument that is JSON (what 006 passes) is the command data.
+    /// Keeps the arguments; a first argument that is JSON (what ZipAnomalyDetection passes) is the command data.
     /// </summary>
     public static void ReadCommandLine(string[] args)
     {

@@ -14,7 +14,7 @@ public class CommandLineTests
     public void TheJson006Writes_ComesBackAsTheSameCommandData()
     {
         var sent = new ContextMenuCommandData { Command = "file_monitorOpen", Arguments = [A, B] };
-        // Quoted as 006's MainWindowVm.OpenFile quotes it for WinUnzip.exe.
+        // Quoted as ZipAnomalyDetection's MainWindowVm.OpenFile quotes it for WinUnzip.exe.
         var commandLine = "\"" + JsonConvert.SerializeObject(sent).Replace("\"", "\\\"") + "\"";
 
         Bootstrapper.ReadCommandLine(SplitLikeWindows(commandLine));

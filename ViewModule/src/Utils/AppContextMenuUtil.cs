@@ -20,7 +20,7 @@ namespace ViewModule.Utils;
 public static class AppContextMenuUtil
 {
     /// <summary>
-    /// The command 006 sends to open an archive in the previewer.
+    /// The command ZipAnomalyDetection sends to open an archive in the previewer.
     /// </summary>
     private const string FileMonitorOpen = "file_monitorOpen";
 
