@@ -1,4 +1,3 @@
-using CommunityToolkit.Mvvm.Messaging;
 using System.Windows;
 
 namespace ZipAnomalyDetection

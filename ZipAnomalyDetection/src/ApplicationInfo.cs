@@ -1,5 +1,4 @@
 using System;
-using TorlaVex.Stores;
 
 namespace ZipAnomalyDetection
 {
@@ -11,7 +10,5 @@ namespace ZipAnomalyDetection
         /// Command-line arguments of the launch; null until the Startup handler assigns them.
         /// </summary>
         public string[] Args { get; set; }
-
-        private bool? _visible = false;
     }
 }

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using CommunityToolkit.Mvvm.Messaging;
 
 namespace ZipAnomalyDetection
 {

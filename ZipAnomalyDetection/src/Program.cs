@@ -21,7 +21,7 @@ namespace ZipAnomalyDetection
                     // Every launch first resets the stored never-show flag to false.
                     TorlaVex.Stores.LocalStore.Instance.Set("IsNeverShowZipNotify", false);
                     // Without command-line arguments no window is created and nothing is shown.
-                    if(e.CommandLine.ToArray().Length!=0)
+                    if(e.CommandLine.Count!=0)
                     {
                         AnalysisManagerLocalEx.InitByLocalPC(AnalysisManager.Instance,
                             new AnalysisApiConfig(), new AnalysisAppOptions

@@ -50,7 +50,7 @@ namespace ZipAnomalyDetection.ViewModel
         {
             // Only the first argument is used as the archive path; any further arguments are
             // ignored.
-            if (ApplicationInfo.Instance.Args.Count() > 0)
+            if (ApplicationInfo.Instance.Args.Length > 0)
             {
                 Content = System.IO.Path.GetFileName(ApplicationInfo.Instance.Args[0]);
                 FilePath = ApplicationInfo.Instance.Args[0];
